@@ -1,0 +1,217 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+[Serializable]
+public class CTFScore : MonoBehaviour
+{
+	public GameObject redflag;
+	public GameObject blueflag;
+	public bool once;
+	private int flaggot;
+	private int bluehas;
+	private int redhas;
+	public bool checkagain = true;
+	public GUISkin gooie;
+	public int red;
+	public int blue;
+	public int win = 6;
+	public string thescore = "Red: 0 <=> Blue: 0";
+
+	public virtual void Start()
+	{
+	}
+
+	public virtual void FixedUpdate()
+	{
+		if (Network.isServer)
+		{
+			if (checkagain)
+			{
+				networkView.RPC("CheckFlags", RPCMode.AllBuffered);
+				checkagain = false;
+			}
+			else if (flaggot >= ((Array)Network.connections).Length)
+			{
+				once = true;
+				if (bluehas < 1)
+				{
+					GameObject bs = null;
+					bs = GameObject.FindGameObjectWithTag("CTFB");
+					if (bs != null)
+					{
+						Debug.Log("rebuilding blue flag");
+						Network.Instantiate(blueflag, bs.transform.position, bs.transform.rotation, 0);
+					}
+				}
+				if (redhas < 1)
+				{
+					GameObject rs = null;
+					rs = GameObject.FindGameObjectWithTag("CTFR");
+					if (rs != null)
+					{
+						Debug.Log("rebuilding red flag");
+						Network.Instantiate(redflag, rs.transform.position, rs.transform.rotation, 0);
+					}
+				}
+				networkView.RPC("OkToCheck", RPCMode.AllBuffered);
+				bluehas = 0;
+				redhas = 0;
+				flaggot = 0;
+			}
+		}
+	}
+
+	[RPC]
+	public virtual void OkToCheck()
+	{
+		checkagain = true;
+	}
+
+	[RPC]
+	public virtual void CheckFlags()
+	{
+		int r = 0;
+		int b = 0;
+		int wid = 0;
+		GameObject[] ug = GameObject.FindGameObjectsWithTag("Shellx");
+		for (int l = ((Array)ug).Length; wid < l; wid++)
+		{
+			if (ug[wid].name.StartsWith("RedFlag"))
+			{
+				r = 1;
+			}
+			if (ug[wid].name.StartsWith("BlueFlag"))
+			{
+				b = 1;
+			}
+		}
+		int wod = 0;
+		GameObject[] ih = GameObject.FindGameObjectsWithTag("Shellh");
+		for (int p = ((Array)ih).Length; wod < p; wod++)
+		{
+			if (ih[wod].name.StartsWith("RedFlag"))
+			{
+				r = 1;
+			}
+			if (ih[wod].name.StartsWith("BlueFlag"))
+			{
+				b = 1;
+			}
+		}
+		if (Network.isServer)
+		{
+			TallyFlags(r, b);
+		}
+		else
+		{
+			networkView.RPC("TallyFlags", RPCMode.Server, r, b);
+		}
+	}
+
+	[RPC]
+	public virtual void TallyFlags(int rhas, int bhas)
+	{
+		flaggot++;
+		if (bhas == 1)
+		{
+			bluehas++;
+		}
+		if (rhas == 1)
+		{
+			redhas++;
+		}
+	}
+
+	public virtual void OnGUI()
+	{
+		GUI.skin = gooie;
+		GUIStyle gi = GUI.skin.GetStyle("Label");
+		gi.alignment = TextAnchor.UpperCenter;
+		GUI.Label(new Rect((float)(Screen.width / 2 - 200), (float)(Screen.height - 25), (float)400, (float)50), thescore, gi);
+	}
+
+	public virtual void point(bool f)
+	{
+		if (Network.isServer)
+		{
+			if (!f)
+			{
+				red += 1;
+			}
+			else
+			{
+				blue++;
+			}
+			networkView.RPC("ReFlags", RPCMode.AllBuffered);
+			networkView.RPC("score", RPCMode.AllBuffered, "Red: " + red + " <=> Blue: " + blue);
+			if (blue > win)
+			{
+				red = 0;
+				blue = 0;
+				networkView.RPC("score", RPCMode.AllBuffered, "BLUE WINS!");
+			}
+			if (red > win)
+			{
+				networkView.RPC("score", RPCMode.AllBuffered, "RED WINS!");
+				red = 0;
+				blue = 0;
+			}
+		}
+	}
+
+	[RPC]
+	public virtual void score(string s)
+	{
+		thescore = s;
+	}
+
+	public virtual void reset()
+	{
+		red = 0;
+		blue = 0;
+	}
+
+	[RPC]
+	public virtual IEnumerator ReFlags()
+	{
+		Debug.Log("Reflags Activated");
+		int goog = 0;
+		GameObject[] bi = GameObject.FindGameObjectsWithTag("Player");
+		int to = ((Array)bi).Length;
+		while (goog < to)
+		{
+			Debug.Log("Unheld a Flag");
+			SendMessage("UnHold", SendMessageOptions.DontRequireReceiver);
+			goog++;
+		}
+		yield return null;
+		if (Network.isServer)
+		{
+			int hood = 0;
+			GameObject[] ha = GameObject.FindGameObjectsWithTag("Shellx");
+			int ru = ((Array)ha).Length;
+			while (hood < ru)
+			{
+				if (ha[hood].name.StartsWith("RedFlag") || ha[hood].name.StartsWith("BlueFlag"))
+				{
+					int xo = -1000;
+					Vector3 xovec = ha[hood].transform.position;
+					xovec.x = xo;
+					ha[hood].transform.position = xovec;
+					Network.Destroy(ha[hood]);
+					Debug.Log("Nuke a Flag");
+				}
+				hood += 1;
+			}
+			yield return null;
+			GameObject rs = null;
+			rs = GameObject.FindGameObjectWithTag("CTFR");
+			Network.Instantiate(redflag, rs.transform.position, rs.transform.rotation, 0);
+			GameObject bs = null;
+			bs = GameObject.FindGameObjectWithTag("CTFB");
+			Network.Instantiate(blueflag, bs.transform.position, bs.transform.rotation, 0);
+		}
+	}
+}

@@ -1,0 +1,356 @@
+using UnityEngine;
+
+[System.Serializable]
+public class NetCharCon : MonoBehaviour {
+  public GameObject NameTag;
+  public Ani myAni = Ani.idle;
+  public Power PowerUp = Power.small;
+  private CharacterController controler;
+  private CapsuleCollider capsule;
+  public GameObject cowboyhat;
+  public Transform Sprite1;
+  public Texture idle;
+  public Texture walk1;
+  public Texture walk2;
+  public Texture jump;
+  public Texture duck;
+  public Transform Shirt;
+  public Texture sidle;
+  public Texture swalk1;
+  public Texture swalk2;
+  public Texture sjump;
+  public Texture sduck;
+  public AudioClip watersound;
+  public Texture bzillaspin;
+  public float spin = 0;
+  public bool spinning;
+  public AudioClip powerupsound;
+  public AudioClip jumpsound;
+  public AudioClip bonksound;
+  public AudioClip hurtsound;
+  public AudioClip pewpewsound;
+  public AudioClip flysound;
+  public Color color;
+  private bool invinceable;
+  public ParticleEmitter woosh;
+  private float wcount;
+  private float aspeed = 0.15f;
+  private bool ducked;
+  private float lastx;
+  private bool jumpin;
+  private bool HasShell;
+  public GameObject HeldShell;
+  private GameObject hShell;
+  public void Start() {
+    Debug.Log("Send already connected player info");
+    networkView.RPC("HeyImNew", networkView.owner, new object[] {Network.player});
+    NameTag.renderer.enabled = true;
+  }
+  public void Awake() {
+    if (!(networkView.isMine)) Destroy(gameObject.GetComponent("CharControler"));
+    Object.DontDestroyOnLoad(this);
+    controler = (CharacterController)GetComponent(typeof(CharacterController));
+    capsule = (CapsuleCollider)GetComponent(typeof(CapsuleCollider));
+  }
+  [RPC]
+  public void SetRemPower(int p) {
+    Power val;
+    val = (Power)p;
+    float y;
+    Vector3 curcen;
+    float y1;
+    Vector3 curcen1;
+    float y2;
+    Vector3 curcen2;
+    int y3;
+    Vector3 curcen3;
+    if (p == 0) {
+      SetAnimations("small");
+      controler.height = 0.7f;
+      y = -0.5f;
+      curcen = controler.center;
+      curcen.y = y;
+      controler.center = curcen;
+      capsule.height = 0.83f;
+      y1 = -0.5f;
+      curcen1 = capsule.center;
+      curcen1.y = y1;
+      capsule.center = curcen1;
+      PowerUp = (Power)p;
+    }
+    else {
+      controler.height = 1.7f;
+      y2 = -0.05f;
+      curcen2 = controler.center;
+      curcen2.y = y2;
+      controler.center = curcen2;
+      capsule.height = 1.71f;
+      y3 = 0;
+      curcen3 = capsule.center;
+      curcen3.y = y3;
+      capsule.center = curcen3;
+    }
+    if (p == 8) {
+      PowerUp = Power.big;
+      SetAnimations("big");
+    }
+    if (p == 1 && (((int)PowerUp) <= 1)) {
+      PowerUp = (Power)p;
+      SetAnimations("big");
+      AudioSource.PlayClipAtPoint(powerupsound, transform.position);
+    }
+    if (p == 11) {
+      PowerUp = Power.cowboy;
+      SetAnimations("big");
+      cowboyhat.SetActiveRecursively(true);
+      cowboyhat.renderer.enabled = true;
+      AudioSource.PlayClipAtPoint(powerupsound, transform.position);
+    }
+    if (p == 13) {
+      PowerUp = Power.chicken;
+      SetAnimations("chicken");
+      AudioSource.PlayClipAtPoint(powerupsound, transform.position);
+    }
+    if (p == 12) {
+      PowerUp = Power.leaf;
+      SetAnimations("leaf");
+      AudioSource.PlayClipAtPoint(powerupsound, transform.position);
+    }
+    if (p == 5) {
+      PowerUp = Power.bomber;
+      SetAnimations("bomber");
+      AudioSource.PlayClipAtPoint(powerupsound, transform.position);
+    }
+    if (p == 2) {
+      PowerUp = Power.zilla;
+      SetAnimations("zilla");
+      AudioSource.PlayClipAtPoint(powerupsound, transform.position);
+    }
+    if (p == 3) {
+      PowerUp = Power.fox;
+      SetAnimations("fox");
+      AudioSource.PlayClipAtPoint(powerupsound, transform.position);
+    }
+    if (p == 9) {
+      PowerUp = Power.mega;
+      SetAnimations("mega");
+      AudioSource.PlayClipAtPoint(powerupsound, transform.position);
+    }
+    if (p == 4) {
+      PowerUp = Power.neko;
+      SetAnimations("neko");
+      AudioSource.PlayClipAtPoint(powerupsound, transform.position);
+    }
+    if (p == 10) {
+      PowerUp = Power.blue;
+      SetAnimations("bzilla");
+      AudioSource.PlayClipAtPoint(powerupsound, transform.position);
+    }
+  }
+  public void SetAnimations(string aniname) {
+    Transform camera;
+    camera = transform.Find("Sprite1").Find(aniname);
+    idle = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).idle;
+    walk1 = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).walk1;
+    walk2 = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).walk2;
+    jump = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).jump;
+    duck = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).duck;
+    sidle = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).sidle;
+    swalk1 = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).swalk1;
+    swalk2 = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).swalk2;
+    sjump = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).sjump;
+    sduck = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).sduck;
+  }
+  [RPC]
+  public void PlayerRemDie() {
+    int y;
+    Vector3 curscale;
+    float y1;
+    int z;
+    Vector3 curpos;
+    float z1;
+    y = -1;
+    curscale = transform.localScale;
+    curscale.y = y;
+    transform.localScale = curscale;
+    z = -5;
+    curpos = transform.position;
+    curpos.z = z;
+    transform.position = curpos;
+  }
+  public void Update() {
+    float diff;
+    diff = Mathf.Abs(lastx - transform.position.x) * 10;
+    woosh.minEmission = (diff - 1) * 10;
+    woosh.maxEmission = (diff - 1) * 10;
+    if (myAni == Ani.walk) {
+      wcount += Time.deltaTime;
+      if (wcount >= aspeed * 2) {
+        Sprite1.renderer.material.SetTexture("_MainTex", walk1);
+        Shirt.renderer.material.SetTexture("_MainTex", swalk1);
+        wcount = 0;
+      }
+      else if (wcount >= aspeed) {
+        Sprite1.renderer.material.SetTexture("_MainTex", walk2);
+        Shirt.renderer.material.SetTexture("_MainTex", swalk2);
+      }
+    }
+    if (spinning) Sprite1.Rotate(new Vector3(0, 0, 90));
+    lastx = transform.position.x;
+    float height;
+    height = transform.localScale.x * 0.5f;
+    Vector3 curscale;
+    float y;
+    Vector3 curpos;
+    float x;
+    Vector3 curpos1;
+    float x1;
+    curscale = NameTag.transform.localScale;
+    curscale.y = height;
+    NameTag.transform.localScale = curscale;
+    if (transform.localScale.x < 0) {
+      x = 0.5f;
+      curpos = NameTag.transform.localPosition;
+      curpos.x = x;
+      NameTag.transform.localPosition = curpos;
+    }
+    else {
+      x1 = -0.5f;
+      curpos1 = NameTag.transform.localPosition;
+      curpos1.x = x1;
+      NameTag.transform.localPosition = curpos1;
+    }
+  }
+  [RPC]
+  public void RemAni(int AnimationID) {
+    if (AnimationID == 0) {
+      ducked = true;
+      Sprite1.renderer.material.SetTexture("_MainTex", duck);
+      Shirt.renderer.material.SetTexture("_MainTex", sduck);
+    }
+    else ducked = false;
+    if (PowerUp != Power.small) {
+      float y;
+      Vector3 curcen;
+      float y1;
+      Vector3 curcen1;
+      float y2;
+      Vector3 curpos;
+      float y3;
+      Vector3 curcen2;
+      float y4;
+      Vector3 curcen3;
+      int y5;
+      Vector3 curcen4;
+      float y6;
+      Vector3 curpos1;
+      if (ducked) {
+        controler.height = 0.7f;
+        y = -0.52f;
+        curcen = controler.center;
+        curcen.y = y;
+        controler.center = curcen;
+        capsule.height = 0.69f;
+        y1 = -0.52f;
+        curcen1 = capsule.center;
+        curcen1.y = y1;
+        capsule.center = curcen1;
+        y2 = 1.25f;
+        curpos = cowboyhat.transform.localPosition;
+        curpos.y = y2;
+        cowboyhat.transform.localPosition = curpos;
+      }
+      else {
+        controler.height = 1.7f;
+        y3 = -0.05f;
+        curcen2 = controler.center;
+        curcen2.y = y3;
+        controler.center = curcen2;
+        capsule.height = 1.71f;
+        y4 = 0;
+        curcen3 = capsule.center;
+        curcen3.y = y4;
+        capsule.center = curcen3;
+        y5 = 0;
+        curcen4 = capsule.center;
+        curcen4.y = y5;
+        capsule.center = curcen4;
+        y6 = 2.75f;
+        curpos1 = cowboyhat.transform.localPosition;
+        curpos1.y = y6;
+        cowboyhat.transform.localPosition = curpos1;
+      }
+    }
+    if (AnimationID == 1) {
+      jumpin = true;
+      if (PowerUp == Power.blue) /* blue */ {
+        Sprite1.renderer.material.SetTexture("_MainTex", bzillaspin);
+        Shirt.renderer.enabled = false;
+        spinning = true;
+      }
+      else {
+        Sprite1.renderer.material.SetTexture("_MainTex", jump);
+        Shirt.renderer.material.SetTexture("_MainTex", sjump);
+      }
+    }
+    else {
+      jumpin = false;
+      if (spinning) {
+        spinning = false;
+        Shirt.renderer.enabled = true;
+        Sprite1.localRotation = Shirt.localRotation;
+      }
+    }
+    if (AnimationID == 3) {
+      Sprite1.renderer.material.SetTexture("_MainTex", idle);
+      Shirt.renderer.material.SetTexture("_MainTex", sidle);
+    }
+    myAni = (Ani)AnimationID;
+  }
+  [RPC]
+  public void SetRemColor(Vector3 col) {
+    Color color;
+    color = new Color();
+    color.r = col.x;
+    color.g = col.y;
+    color.b = col.z;
+    color.a = 1;
+    Shirt.renderer.material.color = color;
+    NameTag.renderer.material.color = color;
+  }
+  [RPC]
+  public void SetRemName(string s) {
+    Debug.Log("Got Name: " + s);
+    TextMesh ntext;
+    ntext = (TextMesh)NameTag.GetComponent(typeof(TextMesh));
+    ntext.text = "" + s;
+  }
+  [RPC]
+  public void HoldShell(string n) {
+    if (!(HasShell)) {
+      if (n.Contains("(Clone)")) n = n.Replace("(Clone)", string.Empty);
+      Debug.Log("ShellBuild: " + n);
+      HeldShell = (GameObject)Resources.Load(n);
+      Vector3 offset;
+      offset = new Vector3();
+      offset.x = 1f;
+      if (transform.localScale.x < 0) offset.x = -offset.x;
+      offset.y = 0.1f;
+      hShell = (GameObject)Instantiate(HeldShell, transform.position + offset, transform.rotation);
+      hShell.gameObject.transform.parent = transform;
+      HasShell = true;
+    }
+  }
+  [RPC]
+  public void NukeShell() {
+    if (HasShell) {
+      HasShell = false;
+      hShell.transform.parent = null;
+      Destroy(hShell);
+    }
+  }
+  [RPC]
+  public void NoHat() {
+    cowboyhat.renderer.enabled = false;
+  }
+}

@@ -1,0 +1,72 @@
+using UnityEngine;
+
+[System.Serializable]
+public partial class OctoEnemie : MonoBehaviour
+{
+    private CharacterController controler;
+    public ParticleAnimator party;
+    public int HP = 1;
+    public AudioClip splat;
+    public bool Dead;
+    public GameObject arm;
+    private bool vis = false;
+    void OnBecameInvisible()
+    {
+        this.vis = false;
+    }
+    void OnBecameVisible()
+    {
+        this.vis = true;
+    }
+    void HitTop()
+    {
+        this.Die();
+    }
+    void NoBreakify()
+    {
+        this.Die();
+    }
+    void Awake()
+    {
+        this.controler = (CharacterController)this.GetComponent(typeof(CharacterController));
+    }
+    void OnCollisionEnter(Collision collision)
+    {
+        if (!this.Dead)
+        {
+            string str = collision.gameObject.tag;
+            if (((str == "FireBall") ? 1 : 0) != 0)
+            {
+                this.Die();
+            }
+        }
+    }
+    void OnControllerColliderHit(ControllerColliderHit hit)
+    {
+        string str;
+        if (!this.Dead)
+        {
+            str = (string)hit.gameObject.tag;
+            if (((str == "FireBall") ? 1 : 0) != 0)
+            {
+                this.Die();
+            }
+            if (((str == "Player" && !this.Dead) ? 1 : 0) != 0)
+            {
+                Debug.Log(hit.normal.y);
+                if (!(hit.normal.y <= -(0.1f)))
+                {
+                    Debug.Log("hurt a player");
+                    if (((CharControler)hit.gameObject.GetComponent(typeof(CharControler))).Spin())
+                    {
+                        this.Die();
+                    }
+                    else
+                    {
+                        hit.gameObject.SendMessage("Hurt");
+                    }
+                }
+            }
+        }
+    }
+}
