@@ -379,7 +379,7 @@ public class GameInfo : MonoBehaviour
                 if (GUI.Button(new Rect(Screen.width / 2 - 100, 50, 200, 25), "Return to Lobby"))
                 {
                     menuswitch = false;
-                    netcom.SendMessage("LoadLevel", "HostLobby");
+                    GameObject.FindGameObjectWithTag("NetCom").networkView.RPC("LoadLevel", RPCMode.All, "HostLobby", "Lobby");
                 }
             }
             else if (GUI.Button(new Rect(Screen.width / 2 - 100, 50, 200, 25), "Return to Menu"))

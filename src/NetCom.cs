@@ -351,6 +351,32 @@ public class NetCom : MonoBehaviour
         yield return null;
         GUI.FocusControl("Chat input field");
     }
+    void OnGUI()
+    {
+        if (this.showChat)
+        {
+            GUI.skin = this.skin;
+            GUILayout.BeginArea(this.window);
+            this.scrollPosition = GUILayout.BeginScrollView(this.scrollPosition);
+            foreach (ChatEntry entry in this.entries)
+                GUILayout.Label(entry.text);
+            GUILayout.EndScrollView();
+            GUI.SetNextControlName("Chat input field");
+            this.inputField = GUILayout.TextField(this.inputField);
+            if (Input.GetKeyDown(KeyCode.Return) && this.inputField.Length > 0)
+            {
+                this.networkView.RPC("ApplyGlobalChatText", RPCMode.Others, this.inputField, 0);
+                this.ApplyGlobalChatText(this.inputField, 1);
+                this.inputField = string.Empty;
+            }
+            GUILayout.EndArea();
+            if (this.focus)
+            {
+                this.focus = false;
+                StartCoroutine(FocusControl());
+            }
+        }
+    }
     void Update()
     {
         if (cInput.GetKeyUp("Chat"))

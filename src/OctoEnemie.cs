@@ -26,6 +26,22 @@ public partial class OctoEnemie : MonoBehaviour
     {
         this.Die();
     }
+    void Die()
+    {
+        if (!this.Dead)
+        {
+            this.HP--;
+            if (this.HP <= 0)
+            {
+                this.Dead = true;
+                Network.Instantiate(this.party, this.transform.position, this.transform.rotation, 0);
+                if (this.vis)
+                    AudioSource.PlayClipAtPoint(this.splat, this.transform.position);
+                this.arm.SendMessage("ArmDown");
+                Network.Destroy(this.gameObject);
+            }
+        }
+    }
     void Awake()
     {
         this.controler = (CharacterController)this.GetComponent(typeof(CharacterController));

@@ -105,7 +105,7 @@ public class OctoSub : MonoBehaviour
     [RPC]
     void Toastify()
     {
-        GameObject.FindWithTag("NetCom").SendMessage("MusicStop");
+        GameObject.FindWithTag("NetCom").SendMessage("StopMusic");
         GameObject.Find("BossStuff").SendMessage("WarpOut");
         gameObject.SetActiveRecursively(false);
         if (Network.isServer)

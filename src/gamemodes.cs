@@ -1,0 +1,5 @@
+[System.Serializable]
+public enum gamemodes
+{
+    coop
+}

@@ -1,0 +1,8 @@
+[System.Serializable]
+public enum gmetype
+{
+    One,
+    Split,
+    Host,
+    Client
+}
