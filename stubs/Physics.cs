@@ -83,9 +83,10 @@ namespace UnityEngine
                                 .Select(c => (c, c.Bounds())).ToList();
             for (int axis = 0; axis < 3; axis++)
             {
-                float d = motion[axis];
+                float want = motion[axis], d = want;
                 if (d == 0) continue;
                 var (min, max) = Bounds();
+                float mid = (min[axis] + max[axis]) / 2;
                 Collider hit = null;
                 foreach (var (c, (cmin, cmax)) in solids)
                 {
@@ -93,8 +94,9 @@ namespace UnityEngine
                     for (int a = 0; a < 3; a++)
                         if (a != axis && !(min[a] < cmax[a] - Eps && max[a] > cmin[a] + Eps)) across = false;
                     if (!across) continue;
-                    if (d > 0 && max[axis] <= cmin[axis] + Eps && max[axis] + d > cmin[axis]) { d = cmin[axis] - max[axis]; hit = c; }
-                    if (d < 0 && min[axis] >= cmax[axis] - Eps && min[axis] + d < cmax[axis]) { d = cmax[axis] - min[axis]; hit = c; }
+                    // A mover already sunk into a collider on the side it comes from is pushed back out, as Unity does.
+                    if (want > 0 && mid <= cmin[axis] && max[axis] + d > cmin[axis]) { d = cmin[axis] - max[axis]; hit = c; }
+                    if (want < 0 && mid >= cmax[axis] && min[axis] + d < cmax[axis]) { d = cmax[axis] - min[axis]; hit = c; }
                 }
                 var p = transform.position;
                 p[axis] += d;

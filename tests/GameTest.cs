@@ -27,6 +27,36 @@ public abstract class GameTest : IDisposable
         return Player();
     }
 
+    /// <summary>Starts the game, then loads a level of the test's own: a Respawn at (0, 2, 2) over a floor, and what build adds.</summary>
+    protected static CharControler StartIn(string level, Action build = null)
+    {
+        StartGame();
+        Engine.Level(level, () =>
+        {
+            new GameObject("Respawn") { tag = "Respawn" }.transform.position = new Vector3(0, 2, 2);
+            Host.Box("Floor", new Vector3(0, 0, 2), new Vector3(60, 1, 4));
+            build?.Invoke();
+        });
+        Application.LoadLevel(level);
+        Engine.Step(10);
+        return Player();
+    }
+
+    protected static T Spawn<T>(string name, Vector3 position, Vector3 size, string tag = "Untagged") where T : Component =>
+        Host.Box(name, position, size, tag).AddComponent<T>();
+
+    /// <summary>A blank prefab: a unit box with the given components (and a CharacterController and NetworkView when asked).</summary>
+    protected static GameObject Prefab(string name, string tag, params System.Type[] components) => Engine.Prefab(name, () =>
+    {
+        var go = Host.Box(name, Vector3.zero, Vector3.one, tag);
+        foreach (var t in components) go.AddComponent(t);
+        return go;
+    });
+
+    protected static T Net<T>(string tag = "NetCom") where T : Component => GameObject.FindWithTag(tag).GetComponent<T>();
+
+    protected static string Texture(Transform part) => part.renderer.material.mainTexture?.name;
+
     protected static CharControler Player() => GameObject.FindWithTag("Player").GetComponent<CharControler>();
 
     protected static void Hold(string keys, int frames)
