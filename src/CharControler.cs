@@ -729,7 +729,7 @@ public class CharControler : MonoBehaviour
             if (tailwait>0)
             {
                 tailwait -= Time.deltaTime;
-                if (tailwait < 0)
+                if (tailwait <= 0)
                 {
                     Tail.SetActiveRecursively(false);
                     float foo = -(transform.localScale.x);

@@ -66,5 +66,5 @@ public abstract class GameTest : IDisposable
         foreach (var k in keys.Split('+')) Engine.Release(k);
     }
 
-    protected void NoErrors() => Assert.DoesNotContain("Exception", log.ToString());
+    protected void NoErrors() => Assert.True(!log.ToString().Contains("Exception"), log.ToString());
 }
