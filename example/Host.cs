@@ -24,7 +24,7 @@ public static class Host
         return box;
     }
 
-    static GameObject Player()
+    public static GameObject Player()
     {
         var player = new GameObject("Player") { tag = "Player" };
         var cc = player.AddComponent<CharControler>();

@@ -105,6 +105,7 @@ namespace UnityEngine
 
         internal static Object Clone(Object original, Vector3? position, Quaternion? rotation, Action<GameObject> beforeAwake = null)
         {
+            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
             Hold();
