@@ -42,7 +42,7 @@ public class FireworkTrigger : MonoBehaviour
                 fc++;
                 firewait = 0;
                 gone = true;
-                if (fc < firecount)
+                if (fc <= firecount)
                 {
                     var vec = guy.transform.position;
                     vec.y = vec.y + 15;

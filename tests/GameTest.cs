@@ -68,3 +68,14 @@ public abstract class GameTest : IDisposable
 
     protected void NoErrors() => Assert.True(!log.ToString().Contains("Exception"), log.ToString());
 }
+
+/// <summary>A test's stand-in for whatever receives the game's messages: it notes each one it gets.</summary>
+public class Recorder : MonoBehaviour
+{
+    public System.Collections.Generic.List<string> got = new System.Collections.Generic.List<string>();
+    void Die() => got.Add("Die");
+    void Hurt() => got.Add("Hurt");
+    void BrickSmash() => got.Add("BrickSmash");
+    void Open() => got.Add("Open");
+    void Shake() => got.Add("Shake");
+}
