@@ -12,7 +12,7 @@ public class BossTests : GameTest
         GameObject warp = null, island = null;
         StartIn("1", () =>
         {
-            new GameObject("Music") { tag = "Music" }.AddComponent<AudioSource>().gameObject.AddComponent<j>();
+            Music();
             var sub = Prefab("OctoSub", "BadGuy", typeof(OctoSub), typeof(NetworkView)).GetComponent<OctoSub>();
             (sub.HP, sub.posEndDistance, sub.phasetimer) = (2, new Vector3(6, 4, 0), 19.9f);
             sub.Torpedo = Prefab("Torpedo", "FireBall", typeof(FireMissle), typeof(NetworkView), typeof(CharacterController));
@@ -29,7 +29,7 @@ public class BossTests : GameTest
         Assert.Equal(new[] { false, true, false, true, false }, GameObject.FindGameObjectsWithTag("FireBall").Select(t => t.GetComponent<FireMissle>().left));
         var arm = Instantiate(Prefab("Arm", "BadGuy", typeof(OctoEnemie), typeof(NetworkView)), new Vector3(-5, 5, 2));
         arm.GetComponent<OctoEnemie>().arm = octo;
-        arm.GetComponent<OctoEnemie>().party = Prefab("Party", "Untagged", typeof(ParticleAnimator)).GetComponent<ParticleAnimator>();
+        arm.GetComponent<OctoEnemie>().party = Party();
         arm.SendMessage("HitTop");
         Engine.Step();
         Assert.True(arm == null);

@@ -12,7 +12,7 @@ public class BrickTests : GameTest
         brick.makecoins = new[] { coin };
         brick.makerare = new[] { rare };
         brick.makeevil = new[] { evil };
-        brick.party = Prefab("Party", "Untagged", typeof(ParticleAnimator)).GetComponent<ParticleAnimator>();
+        brick.party = Party();
         brick.gameObject.AddComponent<NetFwoosh>();
         setup?.Invoke(brick);
         return brick.gameObject;
@@ -118,7 +118,7 @@ public class BrickTests : GameTest
             Host.Box("Brick", new Vector3(0, 3.2f, 2), Vector3.one);
             var head = Host.Box("Head", new Vector3(0, 2.5f, 2), Vector3.one);
             head.collider.isTrigger = true;
-            head.AddComponent<HeadHit>().party = Prefab("Party", "Untagged", typeof(ParticleAnimator)).GetComponent<ParticleAnimator>();
+            head.AddComponent<HeadHit>().party = Party();
             head.transform.parent = GameObject.FindWithTag("Player").transform;
             var body = Host.Box("Body", new Vector3(0, 1.4f, 2), Vector3.one);
             body.AddComponent<BodyHit>().debuggy = body.AddComponent<GUIText>();

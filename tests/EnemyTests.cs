@@ -4,12 +4,6 @@ using Xunit;
 
 public class EnemyTests : GameTest
 {
-    static GameObject Music()
-    {
-        var music = new GameObject("Music") { tag = "Music" };
-        music.AddComponent<AudioSource>();
-        return music.AddComponent<j>().gameObject;
-    }
 
     static T Make<T>(string name, Vector3 at, params System.Type[] more) where T : Component
     {
@@ -23,7 +17,7 @@ public class EnemyTests : GameTest
         var player = StartIn("1");
         player.SetPower(4);
         var cop = Make<NekoPolice>("Neko", new Vector3(10, 1.5f, 2));
-        cop.party = Prefab("Party", "Untagged", typeof(ParticleAnimator)).GetComponent<ParticleAnimator>();
+        cop.party = Party();
         cop.Drop = Prefab("Drop", "Untagged");
         Engine.Step(30);
         Assert.True(cop.transform.position.x < 9);

@@ -53,6 +53,15 @@ public abstract class GameTest : IDisposable
         return go;
     });
 
+    protected static ParticleAnimator Party() => Prefab("Party", "Untagged", typeof(ParticleAnimator)).GetComponent<ParticleAnimator>();
+
+    protected static GameObject Music()
+    {
+        var music = new GameObject("Music") { tag = "Music" };
+        music.AddComponent<AudioSource>();
+        return music.AddComponent<j>().gameObject;
+    }
+
     protected static T Net<T>(string tag = "NetCom") where T : Component => GameObject.FindWithTag(tag).GetComponent<T>();
 
     protected static string Texture(Transform part) => part.renderer.material.mainTexture?.name;

@@ -18,7 +18,7 @@ public class JoustTests : GameTest
             (joust.top, joust.bridge, joust.center, joust.mid) = (new GameObject("top"), new GameObject("bridge"), new GameObject("center"), new GameObject("mid"));
             joust.Neko = Prefab("Neko", "BadGuy", typeof(NekoPolice), typeof(NetworkView));
             joust.Neko.GetComponent<NekoPolice>().Police = false;
-            joust.Neko.GetComponent<NekoPolice>().party = Prefab("Party", "Untagged", typeof(ParticleAnimator)).GetComponent<ParticleAnimator>();
+            joust.Neko.GetComponent<NekoPolice>().party = Party();
         });
         player.NekoPoPo = joust.Neko;
     }

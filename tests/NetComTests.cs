@@ -63,13 +63,6 @@ public class NetComTests : NetworkTest
         Assert.Equal("Game Over", GameObject.Find("LevelTxt(Clone)").GetComponent<TextMesh>().text);
     }
 
-    static GameObject Music()
-    {
-        var music = new GameObject("Music") { tag = "Music" };
-        music.AddComponent<AudioSource>();
-        music.AddComponent<j>();
-        return music;
-    }
 
     [Fact]
     public void LevelEndsAndWarpPipesLoadTheNextLevelOrCountDownForTheOthers()
@@ -117,7 +110,7 @@ public class NetComTests : NetworkTest
         {
             Music();
             var brick = Spawn<BrickHit>("b1", new Vector3(5, 4, 2), Vector3.one, "Breakable");
-            brick.party = Prefab("Party", "Untagged", typeof(ParticleAnimator)).GetComponent<ParticleAnimator>();
+            brick.party = Party();
             brick.gameObject.AddComponent<NetFwoosh>();
             Spawn<walkaround>("w1", new Vector3(8, 1.4f, 2), Vector3.one);
             Spawn<Pipe>("p1", new Vector3(-5, 1.5f, 2), Vector3.one);

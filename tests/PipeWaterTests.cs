@@ -79,7 +79,7 @@ public class PipeWaterTests : GameTest
             var brick = Spawn<BrickHit>("Brick", new Vector3(0, 3.6f, 2), Vector3.one, "Breakable");
             brick.alwaysStuff = true;
             brick.makecoins = new[] { Prefab("Coin", "Untagged", typeof(Collect)) };
-            brick.party = Prefab("Party", "Untagged", typeof(ParticleAnimator)).GetComponent<ParticleAnimator>();
+            brick.party = Party();
             brick.gameObject.AddComponent<NetFwoosh>();
         });
         Engine.Step(30);
