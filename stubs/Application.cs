@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Return, Escape, Space }
+    public enum KeyCode { Return, Escape }
 
     public static class Application
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter }
+    public enum TextAnchor { UpperCenter }
 
     public class GUIStyle
     {
@@ -20,8 +20,7 @@ namespace UnityEngine
     public class GUIContent
     {
         public string text = "";
-        public Texture image;
-        public GUIContent(Texture image) { this.image = image; }
+        public GUIContent(Texture image) { }
     }
 
     public class GUILayoutOption { }

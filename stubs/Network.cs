@@ -27,11 +27,7 @@ namespace UnityEngine
         public NetworkPlayer owner;
     }
 
-    public struct NetworkMessageInfo
-    {
-        public NetworkPlayer sender;
-        public NetworkView networkView;
-    }
+    public struct NetworkMessageInfo { }
 
     public class HostData
     {
@@ -132,8 +128,7 @@ namespace UnityEngine
                     view.viewID = new NetworkViewID { id = ++lastViewId, owner = player };
             });
             GameObject go = made as GameObject ?? ((Component)made).gameObject;
-            go.SendMessage("OnNetworkInstantiate", new NetworkMessageInfo { sender = player, networkView = go.networkView },
-                SendMessageOptions.DontRequireReceiver);
+            go.SendMessage("OnNetworkInstantiate", new NetworkMessageInfo(), SendMessageOptions.DontRequireReceiver);
             return made;
         }
 
@@ -142,9 +137,6 @@ namespace UnityEngine
             if (go == null) { Debug.LogError("Couldn't destroy game object because it is null"); return; }
             Object.Destroy(go);
         }
-
-        public static void Destroy(NetworkViewID viewID) =>
-            Engine.Live<NetworkView>().Where(v => v.viewID.id == viewID.id && viewID.id != 0).ToList().ForEach(v => Object.Destroy(v.gameObject));
 
         public static void DestroyPlayerObjects(NetworkPlayer owner) =>
             Engine.Live<NetworkView>().Where(v => v.viewID.id != 0 && v.owner == owner).ToList().ForEach(v => Object.Destroy(v.gameObject));

@@ -7,7 +7,6 @@ namespace UnityEngine
     public struct Vector2
     {
         public float x, y;
-        public Vector2(float x, float y) { this.x = x; this.y = y; }
         public override string ToString() => $"({x:F1}, {y:F1})";
     }
 
@@ -15,7 +14,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) : this(x, y, 0) { }
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
@@ -64,7 +62,6 @@ namespace UnityEngine
         }
         // Unity's order: z, then x, then y.
         public static Quaternion Euler(Vector3 e) => Axis(e.y, 1) * Axis(e.x, 0) * Axis(e.z, 2);
-        public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
         public Vector3 eulerAngles
         {
             get
