@@ -2,6 +2,7 @@
 // Plain C#, headless. Not Unity.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -84,7 +85,7 @@ namespace UnityEngine
                 values = new Dictionary<string, object>();
                 if (System.IO.File.Exists(File))
                     foreach (var line in System.IO.File.ReadAllLines(File).Select(l => l.Split('\t')).Where(l => l.Length == 3))
-                        values[line[1]] = line[0] == "i" ? int.Parse(line[2]) : line[0] == "f" ? float.Parse(line[2]) : (object)line[2];
+                        values[line[1]] = line[0] == "i" ? int.Parse(line[2]) : line[0] == "f" ? float.Parse(line[2], CultureInfo.InvariantCulture) : (object)line[2];
                 return values;
             }
         }
@@ -98,6 +99,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) => Values[key] = value;
 
         public static void Save() =>
-            System.IO.File.WriteAllLines(File, Values.Select(p => (p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t" + p.Key + "\t" + p.Value));
+            System.IO.File.WriteAllLines(File, Values.Select(p => (p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t" + p.Key + "\t" + Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
     }
 }
