@@ -49,8 +49,59 @@ public static class Host
         cc.woosh = Child(player, "woosh").AddComponent<ParticleEmitter>();
         cc.Jump = 0.25f;
         cc.JumpBoost = 0.1f;
+        var detector = Child(player, "Detector");
+        detector.transform.localScale = new Vector3(24, 12, 8);
+        detector.AddComponent<BoxCollider>().isTrigger = true;
+        detector.AddComponent<Detector>();
+        cc.FireBall = Shot("FireBall");
+        cc.Bullet = Shot("Bullet");
+        cc.PewPew = Shot("PewPew");
+        cc.LaunchShell = Mover("Shell", "Shellx", typeof(Shell));
+        cc.HeldShell = Held("HeldShell", cc.LaunchShell, Mover("Snail", "BadGuy", typeof(walkaround)));
+        cc.LaunchShell.GetComponent<Shell>().Held = cc.HeldShell;
+        var bomb = Mover("ThrownBomb", "Shellx", typeof(Shell));
+        cc.bomb = Held("Bomb", bomb, bomb);
+        var egg = Mover("ThrownEgg", "Shellx", typeof(Shell), typeof(poponhit), typeof(aa));
+        egg.GetComponent<poponhit>().eggpop = Party().gameObject;
+        cc.Egg = Held("Egg", egg, egg);
+        cc.NekoPoPo = Mover("NekoPoPo", "BadGuy", typeof(NekoPolice), typeof(AudioSource));
+        cc.NekoPoPo.GetComponent<NekoPolice>().party = Party();
         return player;
     }
+
+    /// <summary>A blank networked prefab that its CharacterController moves, with the given scripts.</summary>
+    static GameObject Mover(string name, string tag, params System.Type[] scripts) => Engine.Prefab(name, () =>
+    {
+        var go = new GameObject(name) { tag = tag };
+        var controller = go.AddComponent<CharacterController>();
+        controller.radius = 0.25f;
+        controller.height = 0.5f;
+        go.AddComponent<NetworkView>();
+        go.AddComponent<Renderer>();
+        foreach (var t in scripts) go.AddComponent(t);
+        return go;
+    });
+
+    /// <summary>A player's shot: it hurts what it meets, not players.</summary>
+    static GameObject Shot(string name)
+    {
+        var shot = Mover(name, "FireBall", typeof(FireMissle));
+        shot.GetComponent<FireMissle>().hurtplayer = false;
+        return shot;
+    }
+
+    /// <summary>What a player holds: a trigger that throws as shell, and turns into snail when held too long.</summary>
+    static GameObject Held(string name, GameObject shell, GameObject snail) => Engine.Prefab(name, () =>
+    {
+        var held = Box(name, Vector3.zero, new Vector3(0.5f, 0.5f, 0.5f));
+        held.collider.isTrigger = true;
+        var hs = held.AddComponent<HeldShell>();
+        hs.Shell = shell;
+        hs.Snail = snail;
+        return held;
+    });
+
+    static ParticleAnimator Party() => Engine.Prefab("Party", () => new GameObject()).AddComponent<ParticleAnimator>();
 
     static GameObject Camera()
     {
@@ -75,7 +126,11 @@ public static class Host
         var netcom = new GameObject("NetCom") { tag = "NetCom" };
         netcom.AddComponent<NetworkView>();
         netcom.AddComponent<AudioSource>();
-        netcom.AddComponent<NetCom>().LevelTxt = levelTxt;
+        var com = netcom.AddComponent<NetCom>();
+        com.LevelTxt = levelTxt;
+        com.Counter = Engine.Prefab("Counter", () => new GameObject());
+        com.Counter.AddComponent<NetworkView>();
+        com.Counter.AddComponent<CountDown>();
         return netcom;
     }
 
@@ -107,6 +162,8 @@ public static class Host
             var brick = Box("Brick", new Vector3(6, 3.6f, 2), Vector3.one, "Breakable").AddComponent<BrickHit>();
             brick.alwaysStuff = true;
             brick.makecoins = new[] { coin };
+            brick.party = Party();
+            brick.gameObject.AddComponent<NetFwoosh>();
         });
         Application.LoadLevel("StartMenu");
     }

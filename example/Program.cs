@@ -21,6 +21,6 @@ public static class Program
         }
         Console.WriteLine("Player at " + GameObject.FindWithTag("Player").transform.position);
         Console.WriteLine("HUD: " + string.Join(" ", Engine.Drawn));
-        Console.WriteLine("Brick: " + (GameObject.Find("Brick").GetComponent<BrickHit>().hascoin ? "not hit" : "hit from below, its coin is out"));
+        Console.WriteLine("Brick: " + (GameObject.FindWithTag("Breakable").GetComponent<BrickHit>().hascoin ? "not hit" : "hit from below, its coin is out"));
     }
 }

@@ -328,6 +328,7 @@ public class Lobby : MonoBehaviour {
 				{
 					if(GUILayout.Button("Connect")){
 						EatClones();
+						Network.Destroy(GameObject.FindGameObjectWithTag("NetCom"));
 						Network.Connect(game);
 						GameObject.FindGameObjectWithTag("GameInfo").SendMessage("gamestartotron");
 						ingame = true;

@@ -148,8 +148,12 @@ namespace UnityEngine
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
             foreach (var f in from.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-                if (!f.IsNotSerialized && !f.IsInitOnly) f.SetValue(to, Remap(f.GetValue(from), map));
+                if (!f.IsNotSerialized && !f.IsInitOnly && Serialized(f.FieldType)) f.SetValue(to, Remap(f.GetValue(from), map));
         }
+
+        // Unity copies only what it serializes; other fields (Hashtable, ArrayList, Array) keep the clone's own initial value.
+        static bool Serialized(Type t) => t.IsArray ? Serialized(t.GetElementType()) : t.IsPrimitive || t.IsEnum || t == typeof(string)
+            || typeof(Object).IsAssignableFrom(t) || t.IsValueType && t.Namespace == "UnityEngine";
 
         static object Remap(object value, Dictionary<Object, Object> map)
         {

@@ -73,13 +73,13 @@ namespace UnityEngine
             return p.z > 0 && Math.Abs(p.x) <= p.z * Tan * Aspect && Math.Abs(p.y) <= p.z * Tan;
         }
 
-        /// <summary>Sends OnBecameVisible/OnBecameInvisible when a renderer's object enters or leaves Camera.main's view.</summary>
+        /// <summary>Sends OnBecameVisible/OnBecameInvisible when a renderer's object enters the view of any enabled camera, or leaves them all.</summary>
         internal static void Visibility()
         {
-            var cam = main;
+            var cams = Engine.Live<Camera>().Where(c => c.enabled).ToList();
             foreach (var r in Engine.Live<Renderer>())
             {
-                bool sees = cam != null && r.enabled && cam.Sees(r.transform.position);
+                bool sees = r.enabled && cams.Any(c => c.Sees(r.transform.position));
                 if (sees == r.seen) continue;
                 r.seen = sees;
                 r.gameObject.SendMessage(sees ? "OnBecameVisible" : "OnBecameInvisible", SendMessageOptions.DontRequireReceiver);

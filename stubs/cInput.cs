@@ -1,6 +1,6 @@
 // Stand-in for the asset-store script cInput (configurable named input actions), written from its callers in
 // src/: actions bound to default keys, read through the stand-in's Input, and a key-setup menu drawn with the
-// stand-in GUI (click an action's button, then press a key, to rebind it). Not the real cInput.
+// stand-in GUI (click an action's button, then press a key, to rebind it; "Close" hides it). Not the real cInput.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -56,6 +56,7 @@ public class cInput : MonoBehaviour
         if (!menu) return;
         foreach (var action in keys.Keys.ToList())
             if (GUILayout.Button(action + ": " + string.Join("/", keys[action]))) waiting = action;
+        if (GUILayout.Button("Close")) menu = false;
     }
 
     void Update()

@@ -39,6 +39,10 @@ public class FlowTests : GameTest
         Assert.Equal(new[] { 0.5f, 0.5f }, cams.Select(c => c.rect.width));
         Assert.Equal(new[] { ~512, ~1024 }, cams.Select(c => c.cullingMask));
         Assert.Equal(gmetype.Split, Info.GameType);
+        var far = Spawn<ParticlesOn>("Far", new Vector3(60, 3, 2), Vector3.one).gameObject.AddComponent<ParticleEmitter>();
+        cams[1].GetComponent<FollowOnX>().target.transform.position = new Vector3(60, 2, 2);
+        Engine.Step(110);
+        Assert.True(far.enabled, "player 2's camera sees it");
 
         Info.StartClient();
         Engine.Step();
@@ -74,6 +78,9 @@ public class FlowTests : GameTest
         Engine.Step();
         Hold("z", 1);
         Assert.Contains("Jump1: z", Engine.Drawn);
+        Engine.Click("Close");
+        Engine.Step(2);
+        Assert.DoesNotContain("Jump1: z", Engine.Drawn);
 
         Hold("escape", 1);
         Engine.Click("Quit");

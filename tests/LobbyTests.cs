@@ -62,8 +62,10 @@ public class LobbyTests : NetworkTest
         Assert.Equal(gmetype.One, Info.GameType);
     }
 
-    [Fact]
-    public void AClientListsTheHostsAndConnectsToOneOrToATypedAddress()
+    [Theory]
+    [InlineData("Connect")]
+    [InlineData("LAN Connect")]
+    public void AClientListsTheHostsAndConnectsToOneOrToATypedAddress(string button)
     {
         MasterServer.RegisterHost("Tiny Plumbers RC1", "Normal", "Luigi");
         var lobby = InLobby(gmetype.Client);
@@ -73,11 +75,12 @@ public class LobbyTests : NetworkTest
         Assert.Contains("Peach 1 / -1 Type: Hard", Engine.Drawn);
 
         Engine.Type("127.0.0.1");
-        Engine.Click("LAN Connect");
+        Engine.Click(button);
         Engine.Step();
         Network.Instantiate(Resources.Load("NetCom"), Vector3.zero, Quaternion.identity, 0); // the host's NetCom arrives
         Engine.Step();
         Assert.True(Network.isClient);
+        Assert.Single(GameObject.FindGameObjectsWithTag("NetCom"));
         Assert.Equal("127.0.0.1", Network.connections[0].ipAddress);
         Assert.Null(GameObject.Find("IfHost"));
         Assert.Null(lobby.GetComponent<Camera>());

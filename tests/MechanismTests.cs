@@ -53,12 +53,18 @@ public class MechanismTests : GameTest
     public void ACrusherChrushDropsOnAPlayerAndTweensBack()
     {
         CrusherChrush crusher = null;
+        var prefab = Engine.Prefab("Chrush", () =>
+        {
+            var c = Spawn<CrusherChrush>("Chrush", Vector3.zero, new Vector3(2, 12, 2));
+            c.collider.isTrigger = true;
+            c.gameObject.AddComponent<CharacterController>().radius = 0.9f;
+            return c.gameObject;
+        });
         var player = StartIn("1", () =>
         {
-            crusher = Spawn<CrusherChrush>("Chrush", new Vector3(10, 6, 2), new Vector3(2, 12, 2));
-            crusher.collider.isTrigger = true;
-            crusher.gameObject.AddComponent<CharacterController>().radius = 0.9f;
+            crusher = Host.Instantiate(prefab, new Vector3(10, 6, 2)).GetComponent<CrusherChrush>();
             crusher.transform.eulerAngles = new Vector3(0, 0, 180);
+            Host.Instantiate(prefab, new Vector3(40, 6, 2)); // a second from the same prefab
         });
         player.transform.position = new Vector3(10, 1.4f, 2);
         Engine.Step(20);
@@ -68,6 +74,7 @@ public class MechanismTests : GameTest
         Engine.Step(110);
         Assert.False(crusher.retract);
         Assert.Equal(6, crusher.transform.position.y, 2);
+        NoErrors();
     }
 
     [Fact]

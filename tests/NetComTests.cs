@@ -52,6 +52,10 @@ public class NetComTests : NetworkTest
     public void TheServerKeepsEveryonesLivesAndEndsTheGameWhenNoneAreLeft()
     {
         StartIn("1");
+        Rpc("UpdateLives", 3, "gone"); // a player of the game left by the menu
+        Hold("escape", 1);
+        Engine.Click("Return to Menu");
+        Engine.Step(110);
         Rpc("UpdateLives", 3, "peer");
         NetCom.SendMessage("OkHowAbout", 0);
         Assert.True(Network.isServer);
@@ -74,7 +78,6 @@ public class NetComTests : NetworkTest
             end.WarpLev = "2";
             end.WarpText = "Level 2";
         });
-        NetCom.Counter = Prefab("Counter", "Untagged", typeof(CountDown), typeof(NetworkView));
         Engine.Level("2", () =>
         {
             Floor();

@@ -20,9 +20,6 @@ public abstract class NetworkTest : GameTest
         nc.NameTag.AddComponent<TextMesh>();
         nc.NameTag.AddComponent<Renderer>();
         p.AddComponent<PlayerNetworkInit>().Cam = (GameObject)Resources.Load("Camera");
-        var detector = Host.Child(p, "Detector");
-        detector.AddComponent<BoxCollider>().isTrigger = true;
-        detector.AddComponent<Detector>();
         return p;
     });
 

@@ -90,15 +90,12 @@ public class OptionViewTests : GameTest
             walker.gameObject.AddComponent<NetworkView>();
             walker.GetComponent<CharacterController>().radius = 0.4f;
         });
-        var child = Host.Child(player.gameObject, "Detector");
-        child.AddComponent<BoxCollider>().isTrigger = true;
-        child.transform.localScale = new Vector3(4, 4, 4);
-        var detector = child.AddComponent<Detector>();
+        var detector = player.transform.Find("Detector");
         Engine.Step(110);
-        Assert.Equal(new Vector3(8, 8, 8), detector.transform.localScale);
+        Assert.Equal(new Vector3(48, 24, 16), detector.localScale);
         var walker = GameObject.Find("Walker").GetComponent<walkaround>();
         Assert.True(walker.walking);
-        player.transform.position = new Vector3(-25, 1.4f, 2);
+        player.transform.position = new Vector3(-50, 1.4f, 2);
         Engine.Step(2);
         Assert.False(walker.walking);
     }

@@ -62,33 +62,20 @@ public class PipeWaterTests : GameTest
     public void AirborneForFiveSecondsCallsTheNekoCops()
     {
         var player = StartIn("1");
-        player.NekoPoPo = Prefab("NekoPoPo", "BadGuy", typeof(NekoPolice), typeof(NetworkView));
         player.transform.position = new Vector3(100, 300, 2);
         Engine.Step(200);
         Assert.True(player.Chase());
         Assert.Null(GameObject.Find("NekoPoPo(Clone)"));
         Engine.Step(60);
         Assert.Same(player.gameObject, GameObject.Find("NekoPoPo(Clone)").GetComponent<NekoPolice>().ChasePlayer);
+        NoErrors();
     }
 
     [Fact]
-    public void RisingIntoABrickASmallPlayerTapsItAndABigOneSmashesIt()
+    public void RisingIntoTheStartBrickABigPlayerSmashesIt()
     {
-        var player = StartIn("1", () =>
-        {
-            var brick = Spawn<BrickHit>("Brick", new Vector3(0, 3.6f, 2), Vector3.one, "Breakable");
-            brick.alwaysStuff = true;
-            brick.makecoins = new[] { Prefab("Coin", "Untagged", typeof(Collect)) };
-            brick.party = Party();
-            brick.gameObject.AddComponent<NetFwoosh>();
-        });
-        Engine.Step(30);
-        Hold("space", 20);
-        Engine.Step(40);
-        var brick = GameObject.FindWithTag("Breakable").GetComponent<BrickHit>();
-        Assert.False(brick.hascoin);
-        Assert.Equal(0, player.points);
-        brick.hascoin = true;
+        var player = StartGame();
+        Hold("right", 60);
         player.SetPower(1);
         Engine.Step(10);
         Hold("space", 20);

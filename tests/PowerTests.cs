@@ -54,13 +54,6 @@ public class PowerTests : GameTest
     public void RunFiresOrThrowsWhatThePowerGives()
     {
         var player = StartIn("1");
-        player.FireBall = Prefab("FireBall", "FireBall", typeof(FireMissle), typeof(CharacterController), typeof(NetworkView));
-        player.Bullet = Prefab("Bullet", "FireBall", typeof(FireMissle), typeof(CharacterController), typeof(NetworkView));
-        player.PewPew = Prefab("PewPew", "FireBall", typeof(FireMissle), typeof(CharacterController), typeof(NetworkView));
-        var thrown = Prefab("Thrown", "Shellx", typeof(Shell), typeof(NetworkView));
-        player.bomb = Prefab("Bomb", "Untagged", typeof(HeldShell));
-        player.Egg = Prefab("Egg", "Untagged", typeof(HeldShell));
-        player.bomb.GetComponent<HeldShell>().Shell = player.Egg.GetComponent<HeldShell>().Shell = thrown;
         player.SetPower(2);
         Engine.Step(10);
         Hold("x", 2);
@@ -82,7 +75,7 @@ public class PowerTests : GameTest
         Assert.Same(player.transform, GameObject.Find("Bomb(Clone)").transform.parent);
         Engine.Release("x");
         Engine.Step();
-        Assert.True(GameObject.Find("Thrown(Clone)").GetComponent<Shell>().Release);
+        Assert.True(GameObject.Find("ThrownBomb(Clone)").GetComponent<Shell>().Release);
         player.SetPower(13);
         Engine.Step(150);
         Engine.Press("x");

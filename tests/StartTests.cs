@@ -32,7 +32,7 @@ public class StartTests : GameTest
         string output = log.ToString();
         Assert.Contains("HUD:  x5  x1  x0  Points: 0", output);
         Assert.Contains("player at (5.4, 1.4, 2.0)", output);
-        var brick = GameObject.Find("Brick").GetComponent<BrickHit>();
+        var brick = GameObject.FindWithTag("Breakable").GetComponent<BrickHit>();
         Assert.False(brick.hascoin);
         Assert.NotNull(GameObject.FindGameObjectsWithTag("Untagged").FirstOrDefault(g => g.name.StartsWith("g")));
         NoErrors();
