@@ -61,11 +61,12 @@ public static class Host
         cc.LaunchShell.GetComponent<Shell>().Held = cc.HeldShell;
         var bomb = Mover("ThrownBomb", "Shellx", typeof(Shell));
         cc.bomb = Held("Bomb", bomb, bomb);
+        var party = Party();
         var egg = Mover("ThrownEgg", "Shellx", typeof(Shell), typeof(poponhit), typeof(aa));
-        egg.GetComponent<poponhit>().eggpop = Party().gameObject;
+        egg.GetComponent<poponhit>().eggpop = party.gameObject;
         cc.Egg = Held("Egg", egg, egg);
         cc.NekoPoPo = Mover("NekoPoPo", "BadGuy", typeof(NekoPolice), typeof(AudioSource));
-        cc.NekoPoPo.GetComponent<NekoPolice>().party = Party();
+        cc.NekoPoPo.GetComponent<NekoPolice>().party = party;
         return player;
     }
 
