@@ -29,10 +29,10 @@ public class CTFScore : MonoBehaviour
 		{
 			if (checkagain)
 			{
-				networkView.RPC("CheckFlags", RPCMode.AllBuffered);
+				networkView.RPC("CheckFlags", RPCMode.All);
 				checkagain = false;
 			}
-			else if (flaggot >= ((Array)Network.connections).Length)
+			else if (flaggot > ((Array)Network.connections).Length)
 			{
 				once = true;
 				if (bluehas < 1)
@@ -55,7 +55,7 @@ public class CTFScore : MonoBehaviour
 						Network.Instantiate(redflag, rs.transform.position, rs.transform.rotation, 0);
 					}
 				}
-				networkView.RPC("OkToCheck", RPCMode.AllBuffered);
+				networkView.RPC("OkToCheck", RPCMode.All);
 				bluehas = 0;
 				redhas = 0;
 				flaggot = 0;
@@ -183,7 +183,7 @@ public class CTFScore : MonoBehaviour
 		while (goog < to)
 		{
 			Debug.Log("Unheld a Flag");
-			SendMessage("UnHold", SendMessageOptions.DontRequireReceiver);
+			bi[goog].SendMessage("UnHold", SendMessageOptions.DontRequireReceiver);
 			goog++;
 		}
 		yield return null;

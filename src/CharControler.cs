@@ -87,11 +87,11 @@ public class CharControler : MonoBehaviour
     private Vector3 movedirection = Vector3.zero;
 
     [NonSerialized]
-    public static bool grounded;
+    public bool grounded;
     [NonSerialized]
-    public static bool hithead;
+    public bool hithead;
     [NonSerialized]
-    public static bool hitsides;
+    public bool hitsides;
 
     private CharacterController controler;
     private CollisionFlags flags;
@@ -1156,6 +1156,7 @@ public class CharControler : MonoBehaviour
                 transform.rotation = rotationDiff * transform.rotation;;
 
             }
+            activePlatform = null; // the move below finds it again while standing on it
 
 
             // Moving 

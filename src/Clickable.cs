@@ -59,7 +59,7 @@ public class Clickable : MonoBehaviour {
   	}
   	
   	public virtual void Update () {
-  		shift = Input.GetKeyDown ("space");
+  		shift = Input.GetKey ("space");
   		if (Input.GetMouseButtonDown(1)&&mover) {
   			transform.Rotate(new Vector3(0,0,90));
   			print (transform.rotation);

@@ -62,8 +62,8 @@ public class CrusherChrush : MonoBehaviour {
 			Debug.Log("Hit SOmthin ");
 			retract=true;
 			rockin=false;
+			AudioSource.PlayClipAtPoint(sound,this.transform.position);
 		}
-		AudioSource.PlayClipAtPoint(sound,this.transform.position);
 	}
 	
 

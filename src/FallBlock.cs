@@ -70,6 +70,7 @@ public class FallBlock : MonoBehaviour
                 collider.isTrigger = false;
                 c.enabled = true;
                 respawn = false;
+                flags = CollisionFlags.None;
             }
         }
     }

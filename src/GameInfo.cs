@@ -200,6 +200,7 @@ public class GameInfo : MonoBehaviour
             ribbit.active = false;
             Destroy(ribbit);
             Players.RemoveAt(n);
+            if (Cameras.length <= n) return;
             object _cast1 = Cameras[n];
             if (!(_cast1 is GameObject))
             {
@@ -374,7 +375,7 @@ public class GameInfo : MonoBehaviour
                 cInput.ShowMenu(true, "label", "box", "button");
             }
 
-            if (Network.connections.Length > 1 && Network.isServer)
+            if (Network.connections.Length > 0 && Network.isServer)
             {
                 if (GUI.Button(new Rect(Screen.width / 2 - 100, 50, 200, 25), "Return to Lobby"))
                 {

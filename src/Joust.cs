@@ -56,7 +56,7 @@ public  int sneko = 5;
 			txttime += Time.deltaTime;
 		if (txttime > 4)
 		{
-			txttime =-2;
+			txttime =-1;
 			WText.text = string.Empty;
 		}
 		if (Network.isServer)

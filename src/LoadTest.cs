@@ -18,7 +18,7 @@ public class LoadTest : MonoBehaviour{
 	}
 	public virtual GameObject   Load ( string path){
 		GameObject newlevel = new GameObject();
-		StreamReader sr = new StreamReader(path);
+		using StreamReader sr = new StreamReader(path);
 		string inl =  sr.ReadLine();
 		MonoBehaviour.print(inl);
 		int size = int.Parse(inl);
@@ -52,14 +52,14 @@ public class LoadTest : MonoBehaviour{
 				string s = strTemp[1];
 				strVec = s.Split(","[0]);
 				Vector3 temppos = new Vector3();
-				temppos.x =  float.Parse(strVec[0]);
-				temppos.y =  float.Parse(strVec[1]);
-				temppos.z =  float.Parse(strVec[2]);
+				temppos.x =  float.Parse(strVec[0], System.Globalization.CultureInfo.InvariantCulture);
+				temppos.y =  float.Parse(strVec[1], System.Globalization.CultureInfo.InvariantCulture);
+				temppos.z =  float.Parse(strVec[2], System.Globalization.CultureInfo.InvariantCulture);
 				
 				string Rot0 = strTemp[2];
 				
 				gameobject.transform.position = temppos;
-				float zrot = float.Parse(Rot0);
+				float zrot = float.Parse(Rot0, System.Globalization.CultureInfo.InvariantCulture);
 				
 				gameobject.transform.eulerAngles = new Vector3(gameobject.transform.eulerAngles.x, gameobject.transform.eulerAngles.y , zrot);
 				gameobject.transform.parent = newlevel.transform;

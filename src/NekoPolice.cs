@@ -107,6 +107,7 @@ public class NekoPolice : MonoBehaviour {
       if (!(vec.y >= -21)) vec.y = -20;
     }
     target = vec;
+    bouncecount = 0;
   }
   public void FixedUpdate() {
     if (okgo) {

@@ -35,7 +35,7 @@ public class NetCom : MonoBehaviour
     }
     void StopMusic()
     {
-        ((NetworkView)this.networkView).SendMessage("musicstop", RPCMode.All);
+        ((NetworkView)this.networkView).RPC("musicstop", RPCMode.All);
     }
     [RPC]
     void musicstop()
@@ -45,7 +45,7 @@ public class NetCom : MonoBehaviour
     void QuickMusic()
     {
         Debug.Log("Sending Quick Music");
-        ((NetworkView)this.networkView).SendMessage("musicquick", RPCMode.All);
+        ((NetworkView)this.networkView).RPC("musicquick", RPCMode.All);
     }
     [RPC]
     void musicquick()
@@ -167,8 +167,11 @@ public class NetCom : MonoBehaviour
     IEnumerator LoadLevelClient(string level, string LevelText, int Prefix)
     {
         this.countstarted = false;
-        GameObject lt = (GameObject)Network.Instantiate(this.LevelTxt, new Vector3(0.5f, 0.5f, 11f), this.transform.rotation, 0);
-        lt.networkView.RPC("settext", RPCMode.All, LevelText);
+        if (Network.isServer)
+        {
+            GameObject lt = (GameObject)Network.Instantiate(this.LevelTxt, new Vector3(0.5f, 0.5f, 11f), this.transform.rotation, 0);
+            lt.networkView.RPC("settext", RPCMode.All, LevelText);
+        }
         yield return (object)new WaitForSeconds(2f);
         this.levelPrefix = Prefix;
         this.loadedguys = 0;

@@ -13,7 +13,10 @@ public class NetFwoosh : MonoBehaviour {
 
 		yield return new WaitForSeconds(0.5f);
 		while (GI == null)
+		{
 			GI = GameObject.FindGameObjectWithTag("NetCom");
+			if (GI == null) yield return null;
+		}
 			
 		if(Network.isServer && DontNetBuild == false) {
 		

@@ -96,7 +96,6 @@ public class OctoSub : MonoBehaviour
             if (this.HP == 0)
             {
                 Network.Instantiate(Fireworks, this.transform.position, this.transform.rotation, 0);
-                Network.Destroy(this.gameObject);
               GameObject.FindWithTag("NetCom").SendMessage("StopMusic");
                this.networkView.RPC("Toastify", RPCMode.All, new object[0]);
             }

@@ -13,9 +13,8 @@ public class OnChunkLoad : MonoBehaviour
                 c = child;
                 if (c.networkView != null)
                 {
-                    GameObject o = (GameObject)Resources.Load("Suragate");
+                    GameObject o = (GameObject)Instantiate(Resources.Load("Suragate"), c.position, c.rotation);
                     o.name = c.name;
-                    Instantiate(o, c.position, c.rotation);
                     Destroy(c.gameObject);
                 }
                 else if ((NetFwoosh)c.GetComponent(typeof(NetFwoosh)) == null)

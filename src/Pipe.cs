@@ -32,6 +32,10 @@ public class Pipe : MonoBehaviour
 					if(dir.y==cg.LastInput.y)
 						found=true;
 				}
+				if(cg.LastInput.x>0.5f)
+					cg.LastInput.x=1;
+				if(cg.LastInput.x<-0.5f)
+					cg.LastInput.x=-1;
 				if(cg.LastInput.x!=0 && dir.x==cg.LastInput.x) found=true;
 				
                 if (!cg.inapipe)

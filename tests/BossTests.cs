@@ -94,8 +94,10 @@ public class BossTests : GameTest
         Assert.Equal(new Vector3(10, 2, 2), player.transform.position);
         player.transform.position = new Vector3(0, 1.4f, 2);
         Flag("Red").transform.position = new Vector3(10, 2, 2);
-        Engine.Step(2);
+        player.HoldBomb();
+        Hold("x", 2);
         Assert.Equal("Red: 0 <=> Blue: 1", score.thescore);
+        Assert.Null(GameObject.Find("Bomb(Clone)"));
         Engine.Step(4);
         Assert.Equal(-10, Flag("Red").transform.position.x, 0);
         score.blue = score.win;
@@ -104,5 +106,13 @@ public class BossTests : GameTest
         Assert.Equal("BLUE WINS!", score.thescore);
         Assert.Equal(0, score.blue);
         Assert.Contains("BLUE WINS!", Engine.Drawn);
+
+        Network.connections = new NetworkPlayer[1];
+        Engine.Step(4);
+        Object.Destroy(Flag("Red"));
+        Engine.Step(4);
+        Assert.Null(Flag("Red"));
+        for (int i = 0; i < 2; i++, Engine.Step(2)) score.TallyFlags(0, 0);
+        Assert.NotNull(Flag("Red"));
     }
 }

@@ -43,6 +43,10 @@ public class EnemyTests : GameTest
         player.SetPower(0);
         Engine.Step(600);
         Assert.True(above == null, "runs away when its player can't be chased, and is gone");
+
+        var cat = Make<NekoPolice>("Neko", new Vector3(-10, 1.5f, 2));
+        (cat.Police, cat.ChasePlayer) = (false, null);
+        Assert.InRange(Enumerable.Range(0, 20).Select(_ => { Engine.Step(); return cat.target; }).Distinct().Count(), 2, 6);
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -51,7 +52,10 @@ public class LevelTests : GameTest
     public void TheGeneratorKeepsChunksUpToTheDifficultyChainsThemAndEndsTheLevel()
     {
         PlayerPrefs.SetInt("hardness", 1);
-        Chunk("easy.tpn", "1", "Block:0,0,2:0", "ChunkEnd:10,0,0:0");
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        (comma.NumberFormat.NumberDecimalSeparator, comma.NumberFormat.NumberGroupSeparator) = (",", ".");
+        CultureInfo.CurrentCulture = comma;
+        Chunk("easy.tpn", "1", "Block:0,0.5,2:0", "ChunkEnd:10,0,0:0");
         Chunk("hard.tpn", "2", "Enemy:5,1,2:0", "ChunkEnd:10,0,0:0");
         Chunk("insane.tpn", "3", "Block:0,5,2:0", "ChunkEnd:10,0,0:0");
         Generate(0);
@@ -62,6 +66,7 @@ public class LevelTests : GameTest
         Assert.Equal(new Vector3(40, 0, 0), gen.EndChunk.transform.position);
         Assert.True(gen.EndChunk.active);
         Assert.DoesNotContain(GameObject.FindGameObjectsWithTag("Untagged"), g => g.name == "Block" && g.transform.position.y == 5);
+        Assert.Contains(GameObject.FindGameObjectsWithTag("Untagged"), g => g.transform.position.y == 0.5f);
         Assert.Contains(GameObject.FindGameObjectsWithTag("BadGuy"), g => g.name == "Enemy(Clone)" && g.networkView.viewID.id > 0);
         Assert.Contains(gen.GetMeSomething(), gen.Chunks);
         NoErrors();

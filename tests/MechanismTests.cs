@@ -22,6 +22,9 @@ public class MechanismTests : GameTest
         Engine.Step(55);
         Assert.Equal(new Vector3(10, 8, 2), block.transform.position);
         Assert.True(block.renderer.enabled);
+        block.SendMessage("NoBreakify");
+        Engine.Step(5);
+        Assert.True(block.renderer.enabled && block.transform.position.y < 8);
     }
 
     [Fact]

@@ -18,6 +18,13 @@ public class MovingTests : GameTest
         Assert.InRange(xs.Max(), 3.9f, 4);
         Assert.InRange(xs.Min(), 0, 0.1f);
         Assert.Equal(2, t.position.z);
+
+        var player = Player();
+        player.transform.position = t.position + Vector3.up * 2;
+        Engine.Step(10);
+        float x = player.transform.position.x;
+        Hold("space", 15);
+        Assert.Equal(x, player.transform.position.x, 0.2f);
     }
 
     [Fact]

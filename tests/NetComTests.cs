@@ -175,6 +175,14 @@ public class NetComTests : NetworkTest
         brick.SendMessage("nuke");
         Engine.Step();
         Assert.True(brick == null);
+
+        var netcom = GameObject.FindWithTag("NetCom");
+        netcom.active = false;
+        var late = new GameObject("Late").AddComponent<NetFwoosh>();
+        Engine.Step(30);
+        netcom.active = true;
+        Engine.Step();
+        Assert.StartsWith("g", late.name);
     }
 
     [Fact]

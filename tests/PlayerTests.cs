@@ -47,7 +47,7 @@ public class PlayerTests : GameTest
         Engine.Step(60);
         float low = Peak(player, 2), high = Peak(player, 30);
         Assert.True(high > low + 1);
-        Assert.True(CharControler.grounded);
+        Assert.True(player.grounded);
         Assert.Equal(1.4f, player.transform.position.y, 1);
 
         Host.Box("Ceiling", new Vector3(0, 3.5f, 2), new Vector3(4, 1, 4));
