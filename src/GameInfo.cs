@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using System.Collections;
 using UnityEngine;
 using UnityScript.Lang;
@@ -105,37 +104,18 @@ public class GameInfo : MonoBehaviour
             AddPlayer();
         }
 
-        var tempi = 512;
-        tempi = (~tempi);
-        object _cast = Cameras[0];
-        if (!(_cast is GameObject))
-        {
-            _cast = (GameObject) RuntimeServices.Coerce(_cast, typeof(GameObject));
-        }
-
-        var c = (GameObject) _cast;
-        c.camera.cullingMask = tempi;
-        var v = 0.5f;
+        var c = (GameObject) Cameras[0];
+        c.camera.cullingMask = ~512;
         var r = c.camera.rect;
-        r.width = v;
+        r.width = 0.5f;
         c.camera.rect = r;
-        tempi = 1024;
-        tempi = (~tempi);
-        object _cast1 = Cameras[1];
-        if (!(_cast1 is GameObject))
-        {
-            _cast1 = (GameObject) RuntimeServices.Coerce(_cast1, typeof(GameObject));
-        }
-
-        c = (GameObject) _cast1;
-        c.camera.cullingMask = tempi;
-        var v1 = 0.5f;
+        c = (GameObject) Cameras[1];
+        c.camera.cullingMask = ~1024;
         var r2 = c.camera.rect;
-        r2.x = v1;
+        r2.x = 0.5f;
         c.camera.rect = r2;
-        var v2 = 0.5f;
         var r4 = c.camera.rect;
-        r4.width = v2;
+        r4.width = 0.5f;
         c.camera.rect = r4;
         GameType = gmetype.Split;
         print("Split");
@@ -144,19 +124,9 @@ public class GameInfo : MonoBehaviour
     public virtual void SetLayerRecursively(GameObject obj, int newLayer)
     {
         obj.layer = newLayer;
-        Transform child;
-        var _enum = UnityRuntimeServices.GetEnumerator(obj.transform);
-        while (_enum.MoveNext())
+        foreach (Transform child in obj.transform)
         {
-            object _cast = _enum.Current;
-            if (!(_cast is Transform))
-            {
-                _cast = (Transform) RuntimeServices.Coerce(_cast, typeof(Transform));
-            }
-
-            child = (Transform) _cast;
             SetLayerRecursively(child.gameObject, newLayer);
-            UnityRuntimeServices.Update(_enum, child);
         }
     }
 
@@ -190,24 +160,12 @@ public class GameInfo : MonoBehaviour
     {
         if (Players.length > n)
         {
-            object _cast = Players[n];
-            if (!(_cast is GameObject))
-            {
-                _cast = (GameObject) RuntimeServices.Coerce(_cast, typeof(GameObject));
-            }
-
-            var ribbit = (GameObject) _cast;
+            var ribbit = (GameObject) Players[n];
             ribbit.active = false;
             Destroy(ribbit);
             Players.RemoveAt(n);
             if (Cameras.length <= n) return;
-            object _cast1 = Cameras[n];
-            if (!(_cast1 is GameObject))
-            {
-                _cast1 = (GameObject) RuntimeServices.Coerce(_cast1, typeof(GameObject));
-            }
-
-            ribbit = (GameObject) _cast1;
+            ribbit = (GameObject) Cameras[n];
             ribbit.active = false;
             Destroy(ribbit);
             Cameras.RemoveAt(n);
@@ -260,16 +218,9 @@ public class GameInfo : MonoBehaviour
 
         if (Cameras.length > 0)
         {
-            object _cast = Cameras[0];
-            if (!(_cast is GameObject))
-            {
-                _cast = (GameObject) RuntimeServices.Coerce(_cast, typeof(GameObject));
-            }
-
-            var c = (GameObject) _cast;
-            var v = 1;
+            var c = (GameObject) Cameras[0];
             var r = c.camera.rect;
-            r.width = v;
+            r.width = 1;
             c.camera.rect = r;
         }
 

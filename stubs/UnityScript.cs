@@ -1,5 +1,4 @@
-// Stand-in for Unity's script runtime as the scripts in src/ call it: UnityScript.Lang.Array,
-// UnityScript.Lang.UnityRuntimeServices and Boo.Lang.Runtime.RuntimeServices. Plain C#. Not Unity's.
+// Stand-in for Unity's script runtime as the scripts in src/ call it: UnityScript.Lang.Array. Plain C#. Not Unity's.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,19 +31,5 @@ namespace UnityScript.Lang
             return a;
         }
         public IEnumerator GetEnumerator() => items.GetEnumerator();
-    }
-
-    public static class UnityRuntimeServices
-    {
-        public static IEnumerator GetEnumerator(object obj) => ((IEnumerable)obj).GetEnumerator();
-        public static void Update(IEnumerator e, object value) { }
-    }
-}
-
-namespace Boo.Lang.Runtime
-{
-    public static class RuntimeServices
-    {
-        public static object Coerce(object value, Type toType) => UnityEngine.Engine.Coerce(value, toType);
     }
 }
