@@ -6,14 +6,12 @@ public class BackgroundRes : MonoBehaviour {
 	public void Awake() {
 
 		Debug.Log(Screen.currentResolution.width);
-		var tmp = Screen.currentResolution.width;
 		Rect inset = gameObject.guiTexture.pixelInset;
-		inset.width = tmp;
+		inset.width = Screen.currentResolution.width;
 		gameObject.guiTexture.pixelInset = inset;
 		
-		 tmp = Screen.currentResolution.height;
 		inset = gameObject.guiTexture.pixelInset;
-		inset.height = tmp;
+		inset.height = Screen.currentResolution.height;
 		gameObject.guiTexture.pixelInset = inset;
 		
 	}

@@ -52,7 +52,7 @@ public class BrickHit : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		bool rareok = default(bool);
+		bool rareok = false;
 		int hard = PlayerPrefs.GetInt("hardness") + 1;
 		if (hard < 3)
 		{
@@ -66,21 +66,21 @@ public class BrickHit : MonoBehaviour
 		}
 		hascoin = false;
 		multicoin = false;
-		if (((Array)makecoins).Length > 0)
+		if (makecoins.Length > 0)
 		{
 			int rng = UnityEngine.Random.Range(0, 10);
 			if (rng == 5)
 			{
 				rng = UnityEngine.Random.Range(0, 4);
-				if (rng == 2 && ((Array)makerare).Length > 0)
+				if (rng == 2 && makerare.Length > 0)
 				{
-					int wich = UnityEngine.Random.Range(0, ((Array)makerare).Length);
+					int wich = UnityEngine.Random.Range(0, makerare.Length);
 					makecoin = makerare[wich];
 					hascoin = true;
 				}
-				else if (!alwaysStuff && ((Array)makeevil).Length > 0 && rng == 3 && !rareok)
+				else if (!alwaysStuff && makeevil.Length > 0 && rng == 3 && !rareok)
 				{
-					int wich = UnityEngine.Random.Range(0, ((Array)makeevil).Length);
+					int wich = UnityEngine.Random.Range(0, makeevil.Length);
 					makecoin = makeevil[wich];
 					hascoin = true;
 					evilbrick = true;
@@ -95,7 +95,7 @@ public class BrickHit : MonoBehaviour
 			}
 			if (rng == 4 || alwaysStuff)
 			{
-				int wich = UnityEngine.Random.Range(0, ((Array)makecoins).Length);
+				int wich = UnityEngine.Random.Range(0, makecoins.Length);
 				makecoin = makecoins[wich];
 				hascoin = true;
 			}
@@ -216,7 +216,7 @@ public class BrickHit : MonoBehaviour
 		GameObject test = null;
 		if (evilbrick)
 		{
-			test = (GameObject)(Network.Instantiate(makecoin, spos, transform.rotation, 0));
+			test = (GameObject)Network.Instantiate(makecoin, spos, transform.rotation, 0);
 		}
 		else
 		{

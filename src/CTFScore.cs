@@ -32,13 +32,12 @@ public class CTFScore : MonoBehaviour
 				networkView.RPC("CheckFlags", RPCMode.All);
 				checkagain = false;
 			}
-			else if (flaggot > ((Array)Network.connections).Length)
+			else if (flaggot > Network.connections.Length)
 			{
 				once = true;
 				if (bluehas < 1)
 				{
-					GameObject bs = null;
-					bs = GameObject.FindGameObjectWithTag("CTFB");
+					GameObject bs = GameObject.FindGameObjectWithTag("CTFB");
 					if (bs != null)
 					{
 						Debug.Log("rebuilding blue flag");
@@ -47,8 +46,7 @@ public class CTFScore : MonoBehaviour
 				}
 				if (redhas < 1)
 				{
-					GameObject rs = null;
-					rs = GameObject.FindGameObjectWithTag("CTFR");
+					GameObject rs = GameObject.FindGameObjectWithTag("CTFR");
 					if (rs != null)
 					{
 						Debug.Log("rebuilding red flag");
@@ -76,7 +74,7 @@ public class CTFScore : MonoBehaviour
 		int b = 0;
 		int wid = 0;
 		GameObject[] ug = GameObject.FindGameObjectsWithTag("Shellx");
-		for (int l = ((Array)ug).Length; wid < l; wid++)
+		for (int l = ug.Length; wid < l; wid++)
 		{
 			if (ug[wid].name.StartsWith("RedFlag"))
 			{
@@ -89,7 +87,7 @@ public class CTFScore : MonoBehaviour
 		}
 		int wod = 0;
 		GameObject[] ih = GameObject.FindGameObjectsWithTag("Shellh");
-		for (int p = ((Array)ih).Length; wod < p; wod++)
+		for (int p = ih.Length; wod < p; wod++)
 		{
 			if (ih[wod].name.StartsWith("RedFlag"))
 			{
@@ -129,7 +127,7 @@ public class CTFScore : MonoBehaviour
 		GUI.skin = gooie;
 		GUIStyle gi = GUI.skin.GetStyle("Label");
 		gi.alignment = TextAnchor.UpperCenter;
-		GUI.Label(new Rect((float)(Screen.width / 2 - 200), (float)(Screen.height - 25), (float)400, (float)50), thescore, gi);
+		GUI.Label(new Rect(Screen.width / 2 - 200, Screen.height - 25, 400, 50), thescore, gi);
 	}
 
 	public virtual void point(bool f)
@@ -179,7 +177,7 @@ public class CTFScore : MonoBehaviour
 		Debug.Log("Reflags Activated");
 		int goog = 0;
 		GameObject[] bi = GameObject.FindGameObjectsWithTag("Player");
-		int to = ((Array)bi).Length;
+		int to = bi.Length;
 		while (goog < to)
 		{
 			Debug.Log("Unheld a Flag");
@@ -191,14 +189,13 @@ public class CTFScore : MonoBehaviour
 		{
 			int hood = 0;
 			GameObject[] ha = GameObject.FindGameObjectsWithTag("Shellx");
-			int ru = ((Array)ha).Length;
+			int ru = ha.Length;
 			while (hood < ru)
 			{
 				if (ha[hood].name.StartsWith("RedFlag") || ha[hood].name.StartsWith("BlueFlag"))
 				{
-					int xo = -1000;
 					Vector3 xovec = ha[hood].transform.position;
-					xovec.x = xo;
+					xovec.x = -1000;
 					ha[hood].transform.position = xovec;
 					Network.Destroy(ha[hood]);
 					Debug.Log("Nuke a Flag");
@@ -206,11 +203,9 @@ public class CTFScore : MonoBehaviour
 				hood += 1;
 			}
 			yield return null;
-			GameObject rs = null;
-			rs = GameObject.FindGameObjectWithTag("CTFR");
+			GameObject rs = GameObject.FindGameObjectWithTag("CTFR");
 			Network.Instantiate(redflag, rs.transform.position, rs.transform.rotation, 0);
-			GameObject bs = null;
-			bs = GameObject.FindGameObjectWithTag("CTFB");
+			GameObject bs = GameObject.FindGameObjectWithTag("CTFB");
 			Network.Instantiate(blueflag, bs.transform.position, bs.transform.rotation, 0);
 		}
 	}

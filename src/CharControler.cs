@@ -181,8 +181,7 @@ public class CharControler : MonoBehaviour
         if (a != myAni)
         {
             myAni = a;
-            int rpa = (int)a;
-            if ((Network.isClient || Network.isServer)) networkView.RPC("RemAni", RPCMode.Others, rpa);
+            if (Network.isClient || Network.isServer) networkView.RPC("RemAni", RPCMode.Others, (int)a);
         }
     }
 
@@ -297,7 +296,7 @@ public class CharControler : MonoBehaviour
 
     public virtual void SetPower(int p)
     {
-        if ((Network.isClient || Network.isServer)) 
+        if (Network.isClient || Network.isServer) 
             { networkView.RPC("SetRemPower", RPCMode.Others, p); SetMyAni(Ani.duck); }
         Tail.SetActiveRecursively(false);
         gravity = 80;
@@ -306,15 +305,13 @@ public class CharControler : MonoBehaviour
         {
             this.SetAnimations("small");
             controler.height = 0.7f;
-            float f = -0.5f;
             Vector3 temp = controler.center;
-            temp.y = f;
+            temp.y = -0.5f;
             controler.center = temp;
 
             capsule.height = 0.83f;
-            f = -0.5f;
             temp = capsule.center;
-            temp.y = f;
+            temp.y = -0.5f;
             capsule.center = temp;
 
 
@@ -324,15 +321,13 @@ public class CharControler : MonoBehaviour
         {   
             
             controler.height = 1.7f;
-            float f = -0.05f;
             Vector3 temp = controler.center;
-            temp.y = f;
+            temp.y = -0.05f;
             controler.center = temp;
 
             capsule.height = 1.71f;
-            int i = 0;
             temp = capsule.center;
-            temp.y = i;
+            temp.y = 0;
             capsule.center = temp;
         }
         if (p == 8)
@@ -405,7 +400,7 @@ public class CharControler : MonoBehaviour
     }
     public virtual void SetAnimations(string aniname)
     {
-        Transform sprite = (Transform)transform.Find("Sprite1").Find(aniname);
+        Transform sprite = transform.Find("Sprite1").Find(aniname);
         idle = ((PlayerAniSet)sprite.GetComponent(typeof(PlayerAniSet))).idle;
         walk1 = ((PlayerAniSet)sprite.GetComponent(typeof(PlayerAniSet))).walk1;
         walk2 = ((PlayerAniSet)sprite.GetComponent(typeof(PlayerAniSet))).walk2;
@@ -429,8 +424,7 @@ public class CharControler : MonoBehaviour
         {
             if (num == 1)
             {
-                Color c;
-                c = new Color();
+                Color c = new Color();
                 c.r = PlayerPrefs.GetFloat("Rcolor", 0f);
                 c.g = PlayerPrefs.GetFloat("Gcolor", 0.5f);
                 c.b = PlayerPrefs.GetFloat("Bcolor", 1f);
@@ -441,8 +435,7 @@ public class CharControler : MonoBehaviour
         }
         if (Network.isServer && num == 2)
         {
-            Color c;
-            c = new Color();
+            Color c = new Color();
             c.r = PlayerPrefs.GetFloat("Rcolor2", 1f);
             c.g = PlayerPrefs.GetFloat("Gcolor2", 0.5f);
             c.b = PlayerPrefs.GetFloat("Bcolor2", 0f);
@@ -497,7 +490,7 @@ public class CharControler : MonoBehaviour
                         }
                         if (Bounce)
                         {
-                            Point((10 * pointmulti));
+                            Point(10 * pointmulti);
                             pointmulti += 1;
                         }
                     }
@@ -535,7 +528,7 @@ public class CharControler : MonoBehaviour
                             Shell shell = (Shell)hit.gameObject.GetComponent(typeof(Shell));
                             this.HeldShell = shell.Held;
 
-                            this.hShell = ((GameObject)Instantiate(this.HeldShell, transform.position + shpos, transform.rotation));
+                            this.hShell = (GameObject)Instantiate(this.HeldShell, transform.position + shpos, transform.rotation);
                             hShell.gameObject.transform.parent = this.transform;
                             networkView.RPC("HoldShell", RPCMode.OthersBuffered, hShell.name);
 
@@ -620,12 +613,10 @@ public class CharControler : MonoBehaviour
                 PlayerPrefs.Save();
                 Debug.Log("Set " + c);
             }
-        if ((Network.isClient || Network.isServer))
+        if (Network.isClient || Network.isServer)
         {
-            Vector4 foo = new Vector4();
-            foo = c;
-            Vector3 foob = foo;
-            networkView.RPC("SetRemColor", RPCMode.Others, foob);
+            Vector3 rgb = (Vector4)c;
+            networkView.RPC("SetRemColor", RPCMode.Others, rgb);
         }
     }
 
@@ -697,8 +688,8 @@ public class CharControler : MonoBehaviour
             V = -vlocity - 8;
         else
             V = 0;
-        this.woosh.minEmission = ((V - 1) * 10);
-        this.woosh.maxEmission = ((V - 1) * 10);
+        this.woosh.minEmission = (V - 1) * 10;
+        this.woosh.maxEmission = (V - 1) * 10;
 
         if (inapipe && pipecool >=0)
         {            
@@ -732,19 +723,17 @@ public class CharControler : MonoBehaviour
                 if (tailwait <= 0)
                 {
                     Tail.SetActiveRecursively(false);
-                    float foo = -(transform.localScale.x);
-                    Vector3 foob = transform.localScale;
-                    foob.x = foo;
-                    transform.localScale = foob;                    
+                    Vector3 scale = transform.localScale;
+                    scale.x = -scale.x;
+                    transform.localScale = scale;
                 }
             }
             if (cInput.GetButtonDown(runb) && !(tailwait > 0) )
             {
                 Tail.SetActiveRecursively(true);
-                float foo = -(transform.localScale.x);
-                Vector3 foob = transform.localScale;
-                foob.x = foo;
-                transform.localScale = foob;
+                Vector3 scale = transform.localScale;
+                scale.x = -scale.x;
+                transform.localScale = scale;
                 AudioSource.PlayClipAtPoint(flysound, transform.position);
 
                 tailwait = 0.1f;
@@ -760,8 +749,8 @@ public class CharControler : MonoBehaviour
         else
         {
             Physics.IgnoreCollision(controler, capsule);
-            grounded = (((int)flags & (int)CollisionFlags.CollidedBelow) != 0);
-            hithead = (((int)flags & (int)CollisionFlags.CollidedAbove) != 0);
+            grounded = (flags & CollisionFlags.CollidedBelow) != 0;
+            hithead = (flags & CollisionFlags.CollidedAbove) != 0;
 
             if (grounded)
             {
@@ -795,10 +784,9 @@ public class CharControler : MonoBehaviour
             {
                 if (ducked)
                 { //Standing up again, if there is room above us
-                    float foo = 2.75f;
-                    Vector3 foob = cowboyhat.transform.localPosition;
-                    foob.y = foo;
-                    cowboyhat.transform.localPosition = foob;
+                    Vector3 hatpos = cowboyhat.transform.localPosition;
+                    hatpos.y = 2.75f;
+                    cowboyhat.transform.localPosition = hatpos;
                     if (PowerUp != Power.small)
                     {
                         Vector3 rightray = transform.position;
@@ -816,15 +804,13 @@ public class CharControler : MonoBehaviour
                         else
                         {
                             controler.height = 1.7f;
-                            float f = -0.05f;
                             Vector3 temp = controler.center;
-                            temp.y = f;
+                            temp.y = -0.05f;
                             controler.center = temp;
 
                             capsule.height = 1.71f;
-                            int i = 0;
                             temp = capsule.center;
-                            temp.y = i;
+                            temp.y = 0;
                             capsule.center = temp;
 
                             Sprite1.renderer.material.SetTexture("_MainTex", idle);
@@ -849,24 +835,21 @@ public class CharControler : MonoBehaviour
                     if (PowerUp != Power.small)
                     {
                         controler.height = 0.7f;
-                        float f = -.52f;
                         Vector3 temp = controler.center;
-                        temp.y = f;
+                        temp.y = -.52f;
                         controler.center = temp;
 
                         capsule.height = 0.69f;
-                        f = -.52f;
                         temp = capsule.center;
-                        temp.y = f;
+                        temp.y = -.52f;
                         capsule.center = temp;
                     }
                     Sprite1.renderer.material.SetTexture("_MainTex", duck);
                     Shirt.renderer.material.SetTexture("_MainTex", sduck);
                     SetMyAni(Ani.duck);
-                    float foo = 1.25f;
-                    Vector3 foob = cowboyhat.transform.localPosition;
-                    foob.y = foo;
-                    cowboyhat.transform.localPosition = foob;
+                    Vector3 hatpos = cowboyhat.transform.localPosition;
+                    hatpos.y = 1.25f;
+                    cowboyhat.transform.localPosition = hatpos;
                 }
                 ducked = true;
             }
@@ -993,7 +976,7 @@ public class CharControler : MonoBehaviour
                 movedirection *= speed;
 
                 movedirection.y = fally;
-                hitsides = (((int)flags & ((int)CollisionFlags.CollidedSides)) != 0);
+                hitsides = (flags & CollisionFlags.CollidedSides) != 0;
 
 
                 //Added this to make it more smooth... 
@@ -1131,8 +1114,7 @@ public class CharControler : MonoBehaviour
             }
             // Moving platform support
 
-            Vector3 moveDistance;
-            moveDistance = Vector3.zero;
+            Vector3 moveDistance = Vector3.zero;
 
             if (activePlatform != null)
             {
@@ -1153,7 +1135,7 @@ public class CharControler : MonoBehaviour
                 rotationDiff = Quaternion.FromToRotation(rotationDiff * transform.up, transform.up)
                     * rotationDiff;
 
-                transform.rotation = rotationDiff * transform.rotation;;
+                transform.rotation = rotationDiff * transform.rotation;
 
             }
             activePlatform = null; // the move below finds it again while standing on it
@@ -1179,24 +1161,21 @@ public class CharControler : MonoBehaviour
                 movedirection.x += inertia;
 
                 movedirection.x *= 0.3f;
-                Vector3 foo = movedirection * Time.deltaTime;
-                flags = controler.Move(foo);
+                flags = controler.Move(movedirection * Time.deltaTime);
                 movedirection.x = inertia;
             }
 
             if (!Dead)
             {
-                float foo = 2;
-                Vector3 foob = transform.position;
-                foob.z = foo;
-                transform.position = foob;
+                Vector3 pos = transform.position;
+                pos.z = 2;
+                transform.position = pos;
             }
             else
             {
-                int foo = -5;
-                Vector3 foob = transform.position;
-                foob.z = foo;
-                transform.position = foob;
+                Vector3 pos = transform.position;
+                pos.z = -5;
+                transform.position = pos;
             }
 
             if (transform.position.y < -100) //Need a way to do this in another time, so he can fall a little bit...
@@ -1207,10 +1186,9 @@ public class CharControler : MonoBehaviour
                 networkView.RPC("NoHat", RPCMode.OthersBuffered);
 
                 transform.position = Respawn.position;
-                float foo = 1;
-                Vector3 foob = transform.localScale;
-                foob.y = foo;
-                transform.localScale = foob;
+                Vector3 scale = transform.localScale;
+                scale.y = 1;
+                transform.localScale = scale;
 
                 Dead = false;
                 if (Application.loadedLevelName == "NekoJoust")
@@ -1349,7 +1327,7 @@ public class CharControler : MonoBehaviour
 
             this.HeldShell = this.bomb;
 
-            this.hShell = ((GameObject)Instantiate(this.HeldShell, transform.position + shpos, transform.rotation));
+            this.hShell = (GameObject)Instantiate(this.HeldShell, transform.position + shpos, transform.rotation);
             hShell.gameObject.transform.parent = this.transform;
             networkView.RPC("HoldShell", RPCMode.OthersBuffered, hShell.name);
 
@@ -1370,7 +1348,7 @@ public class CharControler : MonoBehaviour
 
             this.HeldShell = this.Egg;
 
-            this.hShell = ((GameObject)Instantiate(this.HeldShell, transform.position + shpos, transform.rotation));
+            this.hShell = (GameObject)Instantiate(this.HeldShell, transform.position + shpos, transform.rotation);
             hShell.gameObject.transform.parent = this.transform;
             networkView.RPC("HoldShell", RPCMode.OthersBuffered, hShell.name);
 

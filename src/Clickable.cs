@@ -51,9 +51,8 @@ public class Clickable : MonoBehaviour {
   		else gameObject.transform.position = vecPos ;
   		
   		if (locky) {
-  			float tmpy = pty;
  			Vector3 tmpvec = gameObject.transform.position;
-	 		tmpvec.y =tmpy;
+	 		tmpvec.y = pty;
  			gameObject.transform.position = tmpvec;
   		}	
   	}

@@ -53,8 +53,8 @@ public class FallBlock : MonoBehaviour
                 falling = false;
             }
 
-            flags = c.Move((new Vector3(0, (- 15), 0)) * Time.deltaTime);
-            if (!(transform.position.y >= - 100))
+            flags = c.Move(new Vector3(0, -15, 0) * Time.deltaTime);
+            if (transform.position.y < -100)
             {
                 off();
             }
@@ -63,7 +63,7 @@ public class FallBlock : MonoBehaviour
         if (respawn)
         {
             rsc += Time.deltaTime;
-            if (!(rsc <= respawnin))
+            if (rsc > respawnin)
             {
                 transform.position = spos;
                 renderer.enabled = true;

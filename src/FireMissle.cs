@@ -117,7 +117,7 @@ public class FireMissle : MonoBehaviour
 
     public virtual void Update()
     {
-        if (!(bullettime <= 0))
+        if (bullettime > 0)
         {
             bullettime -= Time.deltaTime;
         }
@@ -125,8 +125,7 @@ public class FireMissle : MonoBehaviour
         {
             if (networkView.isMine)
             {
-                NetworkViewID muh_id = networkView.viewID;
-                Network.RemoveRPCs(muh_id);
+                Network.RemoveRPCs(networkView.viewID);
                 Network.Destroy(gameObject);
             }
         }
@@ -175,7 +174,7 @@ public class FireMissle : MonoBehaviour
     [RPC]
     public virtual void GoThisWay(float woosh)
     {
-        if (!(woosh <= 0))
+        if (woosh > 0)
         {
             left = true;
         }

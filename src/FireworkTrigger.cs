@@ -37,7 +37,7 @@ public class FireworkTrigger : MonoBehaviour
         if (go)
         {
             firewait += Time.deltaTime;
-            if (!(firewait <= 0.4f))
+            if (firewait > 0.4f)
             {
                 fc++;
                 firewait = 0;

@@ -41,12 +41,12 @@ public class FlickerColor : MonoBehaviour
                 cc -= Time.deltaTime * multi;
             }
 
-            if (!(cc <= 1))
+            if (cc > 1)
             {
                 up = false;
             }
 
-            if (!(cc >= 0))
+            if (cc < 0)
             {
                 up = true;
             }

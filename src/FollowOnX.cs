@@ -31,12 +31,12 @@ public class FollowOnX : MonoBehaviour
         if (target != null)
         {
             var t = target.transform.position;
-            if (!(t.y >= - 80))
+            if (t.y < -80)
             {
                 t.y = - 80;
             }
 
-            if (!(t.y <= 80))
+            if (t.y > 80)
             {
                 t.y = 80;
             }
@@ -45,7 +45,7 @@ public class FollowOnX : MonoBehaviour
             t.y = t.y + 5;
             transform.position = Vector3.Lerp(transform.position, t, Time.deltaTime * 3);
             var mddis = Vector3.Distance(transform.position, t);
-            if (!(mddis >= 5))
+            if (mddis < 5)
             {
                 transform.position = t;
             }
@@ -53,23 +53,21 @@ public class FollowOnX : MonoBehaviour
             if (shake)
             {
                 shaketime += Time.deltaTime;
-                if (!(shaketime <= 0.5f))
+                if (shaketime > 0.5f)
                 {
                     shake = false;
                 }
 
                 if (shakeflip)
                 {
-                    float _val6 = transform.position.y + 0.1f;
                     var t3 = transform.position;
-                    t3.y = _val6;
+                    t3.y = transform.position.y + 0.1f;
                     transform.position = t3;
                 }
                 else
                 {
-                    float _val8 = transform.position.y - 0.1f;
                     var t4 = transform.position;
-                    t4.y = _val8;
+                    t4.y = transform.position.y - 0.1f;
                     transform.position = t4;
                 }
 

@@ -68,11 +68,8 @@ public class GameInfo : MonoBehaviour
     {
         Debug.Log("Nuking all Players");
         var allplayers = GameObject.FindGameObjectsWithTag("Player");
-        GameObject ua;
-        GameObject[] ai = allplayers;
-        for (int i = 0, p = ai.Length; i < p; ++i)
+        foreach (GameObject ua in allplayers)
         {
-            ua = ai[i];
             Debug.Log("Nuking Player: " + ua.GetInstanceID());
             Destroy(ua);
         }

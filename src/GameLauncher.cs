@@ -61,9 +61,8 @@ public class GameLauncher : MonoBehaviour
             yield return null;
         }
 
-        int i = 0;
         GameObject[] m = GameObject.FindGameObjectsWithTag("MainCamera");
-        for (int _up = m.Length; i < _up; ++i)
+        for (int i = 0; i < m.Length; ++i)
         {
             m[i].camera.backgroundColor = BackgroundColor;
             var counter = (TextMesh) m[i].transform.FindChild("cntr").gameObject.GetComponent(

@@ -101,13 +101,13 @@ public class GlassCase : MonoBehaviour
                                  {
                                    
                                        	Color c = renderer.material.color;
-                                        float G;c.g=G= 0;
+                                        c.g = 0;
                                         renderer.material.color = c;
                               }
                                else
                              {
                                           	Color c = renderer.material.color;
-                                           float g;c.g=g= 1;
+                                           c.g = 1;
                                             renderer.material.color = c;
                                }
                  }
@@ -117,7 +117,7 @@ public class GlassCase : MonoBehaviour
 				{
                      flicker = false;
 				 	Color c = renderer.material.color;
-					float g;c.g=g= 1;
+					c.g = 1;
 					renderer.material.color = c;
 				}
 }

@@ -17,7 +17,7 @@ public class HeldShell : MonoBehaviour
 	void  OnTriggerEnter(Collider other)
 	{
 		 
-		if (!(other.gameObject.tag == "Untagged"))
+		if (other.gameObject.tag != "Untagged")
 		{
 			if (!toast)
 			{

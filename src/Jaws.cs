@@ -40,18 +40,12 @@ private Vector3 ebot;
 		GameObject o = null;
 		
 		int  j = 0;
-                                float x = 0;
-
-                                float y = 0;
-
                                 float z = 0;
 		while (j <= itemnum-1)
 		{
 			o = Instantiate(thingytop, transform.position, transform.rotation) as GameObject;
 			o.AddComponent("Pathobj");
-			x = j;
-			y = itemnum;
-			z = x/y;
+			z = (float)j/itemnum;
 			Pathobj p = o.GetComponent("Pathobj") as Pathobj;
 			p.setup(pathtop, z);
 			o.name = name+"Bit"+z;
@@ -63,9 +57,7 @@ private Vector3 ebot;
 		{
 			o = Instantiate(thingybot, startjawbot.transform.position, startjawbot.transform.rotation) as GameObject;
 			o.AddComponent("Pathobj");
-			x = j;
-			y = itemnum;
-			z = x/y;
+			z = (float)j/itemnum;
 			Pathobj p = o.GetComponent("Pathobj") as Pathobj;
 			p.setup(pathbot, z);
 			o.name = name+"Bit"+z;

@@ -52,7 +52,7 @@ public  int sneko = 5;
 	void  FixedUpdate()
 	{
 
-		if (!(txttime == -1))
+		if (txttime != -1)
 			txttime += Time.deltaTime;
 		if (txttime > 4)
 		{

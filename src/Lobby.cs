@@ -46,18 +46,16 @@ public class Lobby : MonoBehaviour {
 
 		string un = PlayerPrefs.GetString("unlocks", "0");
 		string[] unlocks = un.Split(",".ToCharArray());
-		string i = null;
 		foreach (var u in unlocks) {
 
-			i = u;
-			if (i != string.Empty)
+			if (u != string.Empty)
 			{
-				if (2 == int.Parse(i))
+				if (2 == int.Parse(u))
 				{
 					warpunlock = true;
 				}
 
-				if (3 == int.Parse(i))
+				if (3 == int.Parse(u))
 				{
 					 bossunlock = true;
 				}
@@ -84,14 +82,14 @@ public class Lobby : MonoBehaviour {
 			print("Starting Server");
 			Network.InitializeServer(7, 25002, !Network.HavePublicAddress());
 			MasterServer.RegisterHost(GameName, howhard, pname);
-			Transform tr = (Transform)Network.Instantiate(playerPrefab, transform.position, transform.rotation, 0);
+			Network.Instantiate(playerPrefab, transform.position, transform.rotation, 0);
 			print("Inst New Netcom");
 			Network.Instantiate(NCom, transform.position, transform.rotation, 0);
 			
 		} else {
 			GI.GetComponent<GameInfo>().gamestarted = false;
 			print("Not host? "+gt);
-			Transform tr = (Transform)Network.Instantiate(playerPrefab, transform.position, transform.rotation, 0);
+			Network.Instantiate(playerPrefab, transform.position, transform.rotation, 0);
 			Host = false;
 			MasterServer.RequestHostList(GameName);
 		}
@@ -143,8 +141,8 @@ public class Lobby : MonoBehaviour {
 	
 	public void OnConnectedToServer () {
 	
-	Destroy((Camera)transform.gameObject.GetComponent(typeof(Camera)));
-	Transform tr = (Transform)Network.Instantiate(playerPrefab, transform.position, transform.rotation, 0);
+	Destroy(transform.gameObject.GetComponent(typeof(Camera)));
+	Network.Instantiate(playerPrefab, transform.position, transform.rotation, 0);
 	
 	}
 

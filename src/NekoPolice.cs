@@ -66,8 +66,7 @@ public class NekoPolice : MonoBehaviour {
         Die();
       }
       if (tag == "Player" && !Dead && hit.gameObject != null) {
-        float height;
-        height = transform.position.y - hit.gameObject.transform.position.y;
+        float height = transform.position.y - hit.gameObject.transform.position.y;
         if (Mathf.Abs(height) < 0.2f) return;
         if (gameObject.transform.position.y > hit.gameObject.transform.position.y) {
           hit.gameObject.SendMessage("Hurt");
@@ -98,13 +97,12 @@ public class NekoPolice : MonoBehaviour {
     RandomTarget();
   }
   public void RandomTarget() {
-    Vector3 vec;
-    vec = transform.position;
+    Vector3 vec = transform.position;
     vec.x = vec.x + Random.Range(-20, 20);
     vec.y = vec.y + Random.Range(-0.5f, 0.5f);
     if (Joust) {
-      if (!(vec.y <= 28)) vec.y = 27;
-      if (!(vec.y >= -21)) vec.y = -20;
+      if (vec.y > 28) vec.y = 27;
+      if (vec.y < -21) vec.y = -20;
     }
     target = vec;
     bouncecount = 0;
@@ -132,8 +130,7 @@ public class NekoPolice : MonoBehaviour {
           RandomTarget();
         }
       }
-      float goRight;
-      goRight = 0;
+      float goRight = 0;
       bool jumpit = false;
       float scatter = Random.Range(-0.9f, 0.9f);
       if (target.x > transform.position.x) goRight = 1;
@@ -151,8 +148,8 @@ public class NekoPolice : MonoBehaviour {
       goRight = goRight + scatter;
       if (target.y > transform.position.y) jumpit = true;
       Physics.IgnoreCollision(controler, capsule);
-      grounded = !((((int)flags) & ((int)CollisionFlags.Below)) == 0);
-      hithead = !((((int)flags) & ((int)CollisionFlags.Above)) == 0);
+      grounded = (flags & CollisionFlags.Below) != 0;
+      hithead = (flags & CollisionFlags.Above) != 0;
       if (hithead || grounded) {
         if (ChasePlayer == null) {
           bouncecount++;
@@ -163,7 +160,7 @@ public class NekoPolice : MonoBehaviour {
       }
       movedirection = new Vector3(goRight, movedirection.y / speed, 0);
       movedirection *= speed;
-      hitsides = !((((int)flags) & ((int)CollisionFlags.Sides)) == 0);
+      hitsides = (flags & CollisionFlags.Sides) != 0;
       if (hitsides) {
         if (ChasePlayer == null) {
           bouncecount++;
@@ -177,15 +174,15 @@ public class NekoPolice : MonoBehaviour {
       movedirection.x = inertia;
       if (hithead) movedirection.y = -15;
       movedirection.y = movedirection.y - gravity * Time.fixedDeltaTime;
-      if (!(movedirection.y >= -30)) movedirection.y = -30;
-      if (jumpit && !(hangtime > 0.1f)) {
+      if (movedirection.y < -30) movedirection.y = -30;
+      if (jumpit && hangtime <= 0.1f) {
         hangtime = 0.5f;
         if (vis) AudioSource.PlayClipAtPoint(flysound, transform.position);
       }
-      if (!(hangtime <= 0)) {
+      if (hangtime > 0) {
         hangtime -= Time.fixedDeltaTime;
         movedirection.y = movedirection.y + gravity * 1.8f * Time.deltaTime;
-        if (!(movedirection.y <= 10)) movedirection.y = 10;
+        if (movedirection.y > 10) movedirection.y = 10;
       }
       flags = controler.Move(movedirection * Time.fixedDeltaTime);
       Vector3 pos = transform.position;
@@ -201,7 +198,7 @@ public class NekoPolice : MonoBehaviour {
       }
       else {
         if (ChasePlayer == null) {
-          if ((Police && !Joust)) RunAway();
+          if (Police && !Joust) RunAway();
         }
         else {
           if (Police && !((CharControler)ChasePlayer.GetComponent(typeof(CharControler))).Chase()) RunAway();
@@ -230,9 +227,8 @@ public class NekoPolice : MonoBehaviour {
         ChasePlayer = null;
       }
       if (Drop != null) {
-        GameObject obj;
-        obj = (GameObject)(Instantiate(Drop, transform.position, transform.rotation));
-        GameObject.FindGameObjectWithTag("NetCom").networkView.RPC("NetBuild", RPCMode.OthersBuffered, new object[] {Drop.name, obj.GetInstanceID(), obj.transform.position, transform.rotation.eulerAngles.z});
+        GameObject obj = (GameObject)Instantiate(Drop, transform.position, transform.rotation);
+        GameObject.FindGameObjectWithTag("NetCom").networkView.RPC("NetBuild", RPCMode.OthersBuffered, Drop.name, obj.GetInstanceID(), obj.transform.position, transform.rotation.eulerAngles.z);
         obj.name = "g" + obj.GetInstanceID();
         Drop = null;
       }
@@ -250,7 +246,7 @@ public class NekoPolice : MonoBehaviour {
         target.y = target.y + 50;
         ChasePlayer = null;
         Running = true;
-        networkView.RPC("RunAway", RPCMode.OthersBuffered, new object[] {});
+        networkView.RPC("RunAway", RPCMode.OthersBuffered);
       }
     }
   }

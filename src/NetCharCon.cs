@@ -43,58 +43,44 @@ public class NetCharCon : MonoBehaviour {
   private GameObject hShell;
   public void Start() {
     Debug.Log("Send already connected player info");
-    networkView.RPC("HeyImNew", networkView.owner, new object[] {Network.player});
+    networkView.RPC("HeyImNew", networkView.owner, Network.player);
     NameTag.renderer.enabled = true;
   }
   public void Awake() {
-    if (!(networkView.isMine)) Destroy(gameObject.GetComponent("CharControler"));
+    if (!networkView.isMine) Destroy(gameObject.GetComponent("CharControler"));
     Object.DontDestroyOnLoad(this);
     controler = (CharacterController)GetComponent(typeof(CharacterController));
     capsule = (CapsuleCollider)GetComponent(typeof(CapsuleCollider));
   }
   [RPC]
   public void SetRemPower(int p) {
-    Power val;
-    val = (Power)p;
-    float y;
-    Vector3 curcen;
-    float y1;
-    Vector3 curcen1;
-    float y2;
-    Vector3 curcen2;
-    int y3;
-    Vector3 curcen3;
     if (p == 0) {
       SetAnimations("small");
       controler.height = 0.7f;
-      y = -0.5f;
-      curcen = controler.center;
-      curcen.y = y;
+      Vector3 curcen = controler.center;
+      curcen.y = -0.5f;
       controler.center = curcen;
       capsule.height = 0.83f;
-      y1 = -0.5f;
-      curcen1 = capsule.center;
-      curcen1.y = y1;
+      Vector3 curcen1 = capsule.center;
+      curcen1.y = -0.5f;
       capsule.center = curcen1;
       PowerUp = (Power)p;
     }
     else {
       controler.height = 1.7f;
-      y2 = -0.05f;
-      curcen2 = controler.center;
-      curcen2.y = y2;
+      Vector3 curcen2 = controler.center;
+      curcen2.y = -0.05f;
       controler.center = curcen2;
       capsule.height = 1.71f;
-      y3 = 0;
-      curcen3 = capsule.center;
-      curcen3.y = y3;
+      Vector3 curcen3 = capsule.center;
+      curcen3.y = 0;
       capsule.center = curcen3;
     }
     if (p == 8) {
       PowerUp = Power.big;
       SetAnimations("big");
     }
-    if (p == 1 && (((int)PowerUp) <= 1)) {
+    if (p == 1 && (int)PowerUp <= 1) {
       PowerUp = (Power)p;
       SetAnimations("big");
       AudioSource.PlayClipAtPoint(powerupsound, transform.position);
@@ -148,8 +134,7 @@ public class NetCharCon : MonoBehaviour {
     }
   }
   public void SetAnimations(string aniname) {
-    Transform camera;
-    camera = transform.Find("Sprite1").Find(aniname);
+    Transform camera = transform.Find("Sprite1").Find(aniname);
     idle = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).idle;
     walk1 = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).walk1;
     walk2 = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).walk2;
@@ -163,24 +148,15 @@ public class NetCharCon : MonoBehaviour {
   }
   [RPC]
   public void PlayerRemDie() {
-    int y;
-    Vector3 curscale;
-    float y1;
-    int z;
-    Vector3 curpos;
-    float z1;
-    y = -1;
-    curscale = transform.localScale;
-    curscale.y = y;
+    Vector3 curscale = transform.localScale;
+    curscale.y = -1;
     transform.localScale = curscale;
-    z = -5;
-    curpos = transform.position;
-    curpos.z = z;
+    Vector3 curpos = transform.position;
+    curpos.z = -5;
     transform.position = curpos;
   }
   public void Update() {
-    float diff;
-    diff = Mathf.Abs(lastx - transform.position.x) * 10;
+    float diff = Mathf.Abs(lastx - transform.position.x) * 10;
     woosh.minEmission = (diff - 1) * 10;
     woosh.maxEmission = (diff - 1) * 10;
     if (myAni == Ani.walk) {
@@ -197,27 +173,18 @@ public class NetCharCon : MonoBehaviour {
     }
     if (spinning) Sprite1.Rotate(new Vector3(0, 0, 90));
     lastx = transform.position.x;
-    float height;
-    height = transform.localScale.x * 0.5f;
-    Vector3 curscale;
-    float y;
-    Vector3 curpos;
-    float x;
-    Vector3 curpos1;
-    float x1;
-    curscale = NameTag.transform.localScale;
+    float height = transform.localScale.x * 0.5f;
+    Vector3 curscale = NameTag.transform.localScale;
     curscale.y = height;
     NameTag.transform.localScale = curscale;
     if (transform.localScale.x < 0) {
-      x = 0.5f;
-      curpos = NameTag.transform.localPosition;
-      curpos.x = x;
+      Vector3 curpos = NameTag.transform.localPosition;
+      curpos.x = 0.5f;
       NameTag.transform.localPosition = curpos;
     }
     else {
-      x1 = -0.5f;
-      curpos1 = NameTag.transform.localPosition;
-      curpos1.x = x1;
+      Vector3 curpos1 = NameTag.transform.localPosition;
+      curpos1.x = -0.5f;
       NameTag.transform.localPosition = curpos1;
     }
   }
@@ -230,54 +197,33 @@ public class NetCharCon : MonoBehaviour {
     }
     else ducked = false;
     if (PowerUp != Power.small) {
-      float y;
-      Vector3 curcen;
-      float y1;
-      Vector3 curcen1;
-      float y2;
-      Vector3 curpos;
-      float y3;
-      Vector3 curcen2;
-      float y4;
-      Vector3 curcen3;
-      int y5;
-      Vector3 curcen4;
-      float y6;
-      Vector3 curpos1;
       if (ducked) {
         controler.height = 0.7f;
-        y = -0.52f;
-        curcen = controler.center;
-        curcen.y = y;
+        Vector3 curcen = controler.center;
+        curcen.y = -0.52f;
         controler.center = curcen;
         capsule.height = 0.69f;
-        y1 = -0.52f;
-        curcen1 = capsule.center;
-        curcen1.y = y1;
+        Vector3 curcen1 = capsule.center;
+        curcen1.y = -0.52f;
         capsule.center = curcen1;
-        y2 = 1.25f;
-        curpos = cowboyhat.transform.localPosition;
-        curpos.y = y2;
+        Vector3 curpos = cowboyhat.transform.localPosition;
+        curpos.y = 1.25f;
         cowboyhat.transform.localPosition = curpos;
       }
       else {
         controler.height = 1.7f;
-        y3 = -0.05f;
-        curcen2 = controler.center;
-        curcen2.y = y3;
+        Vector3 curcen2 = controler.center;
+        curcen2.y = -0.05f;
         controler.center = curcen2;
         capsule.height = 1.71f;
-        y4 = 0;
-        curcen3 = capsule.center;
-        curcen3.y = y4;
+        Vector3 curcen3 = capsule.center;
+        curcen3.y = 0;
         capsule.center = curcen3;
-        y5 = 0;
-        curcen4 = capsule.center;
-        curcen4.y = y5;
+        Vector3 curcen4 = capsule.center;
+        curcen4.y = 0;
         capsule.center = curcen4;
-        y6 = 2.75f;
-        curpos1 = cowboyhat.transform.localPosition;
-        curpos1.y = y6;
+        Vector3 curpos1 = cowboyhat.transform.localPosition;
+        curpos1.y = 2.75f;
         cowboyhat.transform.localPosition = curpos1;
       }
     }
@@ -309,8 +255,7 @@ public class NetCharCon : MonoBehaviour {
   }
   [RPC]
   public void SetRemColor(Vector3 col) {
-    Color color;
-    color = new Color();
+    Color color = new Color();
     color.r = col.x;
     color.g = col.y;
     color.b = col.z;
@@ -321,18 +266,16 @@ public class NetCharCon : MonoBehaviour {
   [RPC]
   public void SetRemName(string s) {
     Debug.Log("Got Name: " + s);
-    TextMesh ntext;
-    ntext = (TextMesh)NameTag.GetComponent(typeof(TextMesh));
+    TextMesh ntext = (TextMesh)NameTag.GetComponent(typeof(TextMesh));
     ntext.text = "" + s;
   }
   [RPC]
   public void HoldShell(string n) {
-    if (!(HasShell)) {
+    if (!HasShell) {
       if (n.Contains("(Clone)")) n = n.Replace("(Clone)", string.Empty);
       Debug.Log("ShellBuild: " + n);
       HeldShell = (GameObject)Resources.Load(n);
-      Vector3 offset;
-      offset = new Vector3();
+      Vector3 offset = new Vector3();
       offset.x = 1f;
       if (transform.localScale.x < 0) offset.x = -offset.x;
       offset.y = 0.1f;

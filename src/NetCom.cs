@@ -22,7 +22,7 @@ public class NetCom : MonoBehaviour
     private bool display = true;
     private ArrayList entries = new ArrayList();
     private Vector2 scrollPosition;
-    private Rect window = new Rect((float)50, (float)50, (float)300, (float)200);
+    private Rect window = new Rect(50, 50, 300, 200);
     private bool focus = false;
     void Start()
     {
@@ -35,7 +35,7 @@ public class NetCom : MonoBehaviour
     }
     void StopMusic()
     {
-        ((NetworkView)this.networkView).RPC("musicstop", RPCMode.All);
+        this.networkView.RPC("musicstop", RPCMode.All);
     }
     [RPC]
     void musicstop()
@@ -45,7 +45,7 @@ public class NetCom : MonoBehaviour
     void QuickMusic()
     {
         Debug.Log("Sending Quick Music");
-        ((NetworkView)this.networkView).RPC("musicquick", RPCMode.All);
+        this.networkView.RPC("musicquick", RPCMode.All);
     }
     [RPC]
     void musicquick()
@@ -82,11 +82,8 @@ public class NetCom : MonoBehaviour
     {
         Debug.Log(("CheckingLife for " + plli.length));
         bool life = false;
-        int l;
-        IEnumerator enum2 = plli.GetEnumerator();
-        while (enum2.MoveNext())
+        foreach (int l in plli)
         {
-            l = (int)enum2.Current;
             if (l > 0)
             {
                 life = true;
@@ -97,7 +94,7 @@ public class NetCom : MonoBehaviour
     }
     void OkHowAbout(int L)
     {
-        ((NetworkView)this.networkView).RPC("UpdateLives", RPCMode.AllBuffered, L, Network.player.guid);
+        this.networkView.RPC("UpdateLives", RPCMode.AllBuffered, L, Network.player.guid);
     }
     [RPC]
     void UpdateLives(int Lives, string guy)
@@ -123,7 +120,7 @@ public class NetCom : MonoBehaviour
             {
                 this.lastlevel = level;
                 ++this.levelPrefix;
-                ((NetworkView)this.networkView).RPC("LoadLevelClient", RPCMode.AllBuffered, level, LevelText, this.levelPrefix);
+                this.networkView.RPC("LoadLevelClient", RPCMode.AllBuffered, level, LevelText, this.levelPrefix);
             }
         }
     }
@@ -172,11 +169,11 @@ public class NetCom : MonoBehaviour
             GameObject lt = (GameObject)Network.Instantiate(this.LevelTxt, new Vector3(0.5f, 0.5f, 11f), this.transform.rotation, 0);
             lt.networkView.RPC("settext", RPCMode.All, LevelText);
         }
-        yield return (object)new WaitForSeconds(2f);
+        yield return new WaitForSeconds(2f);
         this.levelPrefix = Prefix;
         this.loadedguys = 0;
         this.guysin = 0;
-        Debug.Log((object)("Loading level " + level + " with prefix " + this.levelPrefix.ToString()));
+        Debug.Log("Loading level " + level + " with prefix " + this.levelPrefix.ToString());
         if (Network.isServer)
         {
             Network.SetSendingEnabled(0, false);
@@ -192,13 +189,13 @@ public class NetCom : MonoBehaviour
         Network.SetSendingEnabled(0, true);
         yield return null;
         yield return null;
-        ((NetworkView)this.networkView).RPC("LevelLoadedUp", RPCMode.AllBuffered, new object[0]);
+        this.networkView.RPC("LevelLoadedUp", RPCMode.AllBuffered);
     }
     [RPC]
     void NetBuild(string name, int id, Vector3 v, float r)
     {
         GameObject c = (GameObject)Resources.Load(name);
-        GameObject p = (GameObject)Object.Instantiate((Object)c, v, this.transform.rotation);
+        GameObject p = (GameObject)Object.Instantiate(c, v, this.transform.rotation);
         p.name = "g" + id;
         Vector3 e = p.transform.eulerAngles;
         e.z = r;
@@ -206,7 +203,7 @@ public class NetCom : MonoBehaviour
     }
     void ToastMe(string id)
     {
-        ((NetworkView)this.networkView).RPC("NetDestroy", RPCMode.AllBuffered, id);
+        this.networkView.RPC("NetDestroy", RPCMode.AllBuffered, id);
     }
     [RPC]
     void NetDestroy(string id)
@@ -399,7 +396,7 @@ public class NetCom : MonoBehaviour
         else
             entry.mine = false;
         this.audio.Play();
-        this.entries.Add((object)entry);
+        this.entries.Add(entry);
         if (this.entries.Count > 50)
             this.entries.RemoveAt(0);
         this.scrollPosition.y = 1000000f;

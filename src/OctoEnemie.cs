@@ -51,7 +51,7 @@ public partial class OctoEnemie : MonoBehaviour
         if (!this.Dead)
         {
             string str = collision.gameObject.tag;
-            if (((str == "FireBall") ? 1 : 0) != 0)
+            if (str == "FireBall")
             {
                 this.Die();
             }
@@ -59,18 +59,17 @@ public partial class OctoEnemie : MonoBehaviour
     }
     void OnControllerColliderHit(ControllerColliderHit hit)
     {
-        string str;
         if (!this.Dead)
         {
-            str = (string)hit.gameObject.tag;
-            if (((str == "FireBall") ? 1 : 0) != 0)
+            string str = hit.gameObject.tag;
+            if (str == "FireBall")
             {
                 this.Die();
             }
-            if (((str == "Player" && !this.Dead) ? 1 : 0) != 0)
+            if (str == "Player" && !this.Dead)
             {
                 Debug.Log(hit.normal.y);
-                if (!(hit.normal.y <= -(0.1f)))
+                if (hit.normal.y > -0.1f)
                 {
                     Debug.Log("hurt a player");
                     if (((CharControler)hit.gameObject.GetComponent(typeof(CharControler))).Spin())

@@ -97,7 +97,7 @@ public class OctoSub : MonoBehaviour
             {
                 Network.Instantiate(Fireworks, this.transform.position, this.transform.rotation, 0);
               GameObject.FindWithTag("NetCom").SendMessage("StopMusic");
-               this.networkView.RPC("Toastify", RPCMode.All, new object[0]);
+               this.networkView.RPC("Toastify", RPCMode.All);
             }
         }
     }

@@ -7,17 +7,15 @@ public class OnChunkLoad : MonoBehaviour
     {
         if (Network.isServer)
         {
-            Transform c;
-            foreach (Transform child in this.transform)
+            foreach (Transform c in this.transform)
             {
-                c = child;
                 if (c.networkView != null)
                 {
                     GameObject o = (GameObject)Instantiate(Resources.Load("Suragate"), c.position, c.rotation);
                     o.name = c.name;
                     Destroy(c.gameObject);
                 }
-                else if ((NetFwoosh)c.GetComponent(typeof(NetFwoosh)) == null)
+                else if (c.GetComponent(typeof(NetFwoosh)) == null)
                 {
                     c.gameObject.AddComponent(typeof(NetFwoosh));
                 }

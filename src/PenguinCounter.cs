@@ -22,10 +22,10 @@ public class PenguinCounter : MonoBehaviour
     void OnGUI()
     {
         GUI.skin = guiskin;
-        GUILayout.BeginArea(new Rect((float)(Screen.width - 100), (float)10, (float)400, (float)60));
-        GUILayout.BeginHorizontal(new GUILayoutOption[0]);
-        GUILayout.Label(this.Penguins.ToString(), new GUILayoutOption[0]);
-        GUILayout.Label(new GUIContent(this.PenguinIcon), new GUILayoutOption[0]);
+        GUILayout.BeginArea(new Rect(Screen.width - 100, 10, 400, 60));
+        GUILayout.BeginHorizontal();
+        GUILayout.Label(this.Penguins.ToString());
+        GUILayout.Label(new GUIContent(this.PenguinIcon));
         GUILayout.EndHorizontal();
         GUILayout.EndArea();
     }
