@@ -301,7 +301,7 @@ public class CharControler : MonoBehaviour
         Tail.SetActiveRecursively(false);
         gravity = 80;
         runSpeed = 16;
-        if (p == 0)
+        if (p == (int)Power.small)
         {
             this.SetAnimations("small");
             controler.height = 0.7f;
@@ -335,63 +335,63 @@ public class CharControler : MonoBehaviour
             PowerUp = Power.big;
             SetAnimations("big");
         }
-        if (p == 1)
+        if (p == (int)Power.big)
         {
-            if ((int)PowerUp <= 1)
+            if (PowerUp <= Power.big)
             {
                 PowerUp = (Power)p;
                 SetAnimations("big");
             }
             Point(50);
         }
-        if (p == 11)
+        if (p == (int)Power.cowboy)
         {
             PowerUp = Power.cowboy;
             SetAnimations("big");
             cowboyhat.SetActiveRecursively(true);
             cowboyhat.renderer.enabled = true;
         }
-        if (p == 12)
+        if (p == (int)Power.leaf)
         {
             PowerUp = Power.leaf;
             SetAnimations("leaf");
         }
-        if (p == 13)
+        if (p == (int)Power.chicken)
         {
             PowerUp = Power.chicken;
             SetAnimations("chicken");
 
         }
-        if (p == 2)
+        if (p == (int)Power.zilla)
         {
             PowerUp = Power.zilla;
             SetAnimations("zilla");
 
         }
-        if (p == 5)
+        if (p == (int)Power.bomber)
         {
             PowerUp = Power.bomber;
             SetAnimations("bomber");
 
         }
-        if (p == 3) 
+        if (p == (int)Power.fox) 
         {
             
             PowerUp = Power.fox; 
             SetAnimations("fox");
         }
-        if (p == 9) 
+        if (p == (int)Power.mega) 
         {
             PowerUp = Power.mega; 
             SetAnimations("mega");
             gravity = 160; 
         }
-        if (p == 4) 
+        if (p == (int)Power.neko) 
         { 
             PowerUp = Power.neko;
             SetAnimations("neko"); 
         }
-        if (p == 10)
+        if (p == (int)Power.blue)
         {
             PowerUp = Power.blue;
             SetAnimations("bzilla");
@@ -1192,9 +1192,9 @@ public class CharControler : MonoBehaviour
 
                 Dead = false;
                 if (Application.loadedLevelName == "NekoJoust")
-                    SetPower(4);
+                    SetPower((int)Power.neko);
                 else
-                    SetPower(0); //Back to small
+                    SetPower((int)Power.small); //Back to small
                 invinceable = true;
                 if (!(Application.loadedLevelName == "StartMenu" || Application.loadedLevelName=="Blank Testing"))
                 {
@@ -1267,7 +1267,7 @@ public class CharControler : MonoBehaviour
                 PlayerDie();
             else if (PowerUp == Power.small)
                 PlayerDie();
-            else if (PowerUp == Power.big) { SetPower(0); invinceable = true; }
+            else if (PowerUp == Power.big) { SetPower((int)Power.small); invinceable = true; }
             else
             {
                 SetPower(8); invinceable = true;

@@ -149,7 +149,7 @@ public class GameInfo : MonoBehaviour
         }
         else
         {
-            ribbit.SendMessage("SetPower", 4);
+            ribbit.SendMessage("SetPower", (int)Power.neko);
         }
     }
 

@@ -43,7 +43,7 @@ public class GameLauncher : MonoBehaviour
             GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
             for (int i = 0, p = players.Length; i < p; ++i)
             {
-                players[i].SendMessage("SetPower", 4, SendMessageOptions.DontRequireReceiver);
+                players[i].SendMessage("SetPower", (int)Power.neko, SendMessageOptions.DontRequireReceiver);
             }
         }
 

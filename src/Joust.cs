@@ -44,7 +44,7 @@ public  int sneko = 5;
 		b = GameObject.FindGameObjectsWithTag("Player");
 		foreach(GameObject f in b)
 			
-			f.SendMessage("SetPower", 4, SendMessageOptions.DontRequireReceiver);
+			f.SendMessage("SetPower", (int)Power.neko, SendMessageOptions.DontRequireReceiver);
 		
 		
 	}

@@ -54,7 +54,7 @@ public class NetCharCon : MonoBehaviour {
   }
   [RPC]
   public void SetRemPower(int p) {
-    if (p == 0) {
+    if (p == (int)Power.small) {
       SetAnimations("small");
       controler.height = 0.7f;
       Vector3 curcen = controler.center;
@@ -80,54 +80,54 @@ public class NetCharCon : MonoBehaviour {
       PowerUp = Power.big;
       SetAnimations("big");
     }
-    if (p == 1 && (int)PowerUp <= 1) {
+    if (p == (int)Power.big && PowerUp <= Power.big) {
       PowerUp = (Power)p;
       SetAnimations("big");
       AudioSource.PlayClipAtPoint(powerupsound, transform.position);
     }
-    if (p == 11) {
+    if (p == (int)Power.cowboy) {
       PowerUp = Power.cowboy;
       SetAnimations("big");
       cowboyhat.SetActiveRecursively(true);
       cowboyhat.renderer.enabled = true;
       AudioSource.PlayClipAtPoint(powerupsound, transform.position);
     }
-    if (p == 13) {
+    if (p == (int)Power.chicken) {
       PowerUp = Power.chicken;
       SetAnimations("chicken");
       AudioSource.PlayClipAtPoint(powerupsound, transform.position);
     }
-    if (p == 12) {
+    if (p == (int)Power.leaf) {
       PowerUp = Power.leaf;
       SetAnimations("leaf");
       AudioSource.PlayClipAtPoint(powerupsound, transform.position);
     }
-    if (p == 5) {
+    if (p == (int)Power.bomber) {
       PowerUp = Power.bomber;
       SetAnimations("bomber");
       AudioSource.PlayClipAtPoint(powerupsound, transform.position);
     }
-    if (p == 2) {
+    if (p == (int)Power.zilla) {
       PowerUp = Power.zilla;
       SetAnimations("zilla");
       AudioSource.PlayClipAtPoint(powerupsound, transform.position);
     }
-    if (p == 3) {
+    if (p == (int)Power.fox) {
       PowerUp = Power.fox;
       SetAnimations("fox");
       AudioSource.PlayClipAtPoint(powerupsound, transform.position);
     }
-    if (p == 9) {
+    if (p == (int)Power.mega) {
       PowerUp = Power.mega;
       SetAnimations("mega");
       AudioSource.PlayClipAtPoint(powerupsound, transform.position);
     }
-    if (p == 4) {
+    if (p == (int)Power.neko) {
       PowerUp = Power.neko;
       SetAnimations("neko");
       AudioSource.PlayClipAtPoint(powerupsound, transform.position);
     }
-    if (p == 10) {
+    if (p == (int)Power.blue) {
       PowerUp = Power.blue;
       SetAnimations("bzilla");
       AudioSource.PlayClipAtPoint(powerupsound, transform.position);
@@ -190,7 +190,7 @@ public class NetCharCon : MonoBehaviour {
   }
   [RPC]
   public void RemAni(int AnimationID) {
-    if (AnimationID == 0) {
+    if (AnimationID == (int)Ani.duck) {
       ducked = true;
       Sprite1.renderer.material.SetTexture("_MainTex", duck);
       Shirt.renderer.material.SetTexture("_MainTex", sduck);
@@ -227,7 +227,7 @@ public class NetCharCon : MonoBehaviour {
         cowboyhat.transform.localPosition = curpos1;
       }
     }
-    if (AnimationID == 1) {
+    if (AnimationID == (int)Ani.jump) {
       jumpin = true;
       if (PowerUp == Power.blue) /* blue */ {
         Sprite1.renderer.material.SetTexture("_MainTex", bzillaspin);
@@ -247,7 +247,7 @@ public class NetCharCon : MonoBehaviour {
         Sprite1.localRotation = Shirt.localRotation;
       }
     }
-    if (AnimationID == 3) {
+    if (AnimationID == (int)Ani.idle) {
       Sprite1.renderer.material.SetTexture("_MainTex", idle);
       Shirt.renderer.material.SetTexture("_MainTex", sidle);
     }
