@@ -62,7 +62,7 @@ public static class Host
         var bomb = Mover("ThrownBomb", "Shellx", typeof(Shell));
         cc.bomb = Held("Bomb", bomb, bomb);
         var party = Party();
-        var egg = Mover("ThrownEgg", "Shellx", typeof(Shell), typeof(poponhit), typeof(aa));
+        var egg = Mover("ThrownEgg", "Shellx", typeof(Shell), typeof(poponhit), typeof(StateSyncOff));
         egg.GetComponent<poponhit>().eggpop = party.gameObject;
         cc.Egg = Held("Egg", egg, egg);
         cc.NekoPoPo = Mover("NekoPoPo", "BadGuy", typeof(NekoPolice), typeof(AudioSource));

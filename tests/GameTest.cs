@@ -59,7 +59,7 @@ public abstract class GameTest : IDisposable
     {
         var music = new GameObject("Music") { tag = "Music" };
         music.AddComponent<AudioSource>();
-        return music.AddComponent<j>().gameObject;
+        return music.AddComponent<MusicPlayer>().gameObject;
     }
 
     protected static T Net<T>(string tag = "NetCom") where T : Component => GameObject.FindWithTag(tag).GetComponent<T>();

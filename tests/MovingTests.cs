@@ -116,7 +116,7 @@ public class MovingTests : GameTest
             var egg = Spawn<Shell>("Egg", new Vector3(0, 3, 2), new Vector3(0.5f, 0.5f, 0.5f));
             egg.GetComponent<CharacterController>().radius = 0.2f;
             egg.gameObject.AddComponent<NetworkView>();
-            egg.gameObject.AddComponent<aa>();
+            egg.gameObject.AddComponent<StateSyncOff>();
             egg.gameObject.AddComponent<poponhit>().eggpop = Prefab("EggPop", "Untagged");
         });
         var egg = GameObject.Find("Egg");

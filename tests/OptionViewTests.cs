@@ -32,7 +32,7 @@ public class OptionViewTests : GameTest
         {
             var music = new GameObject("Music") { tag = "Music" };
             music.AddComponent<AudioSource>();
-            music.AddComponent<j>();
+            music.AddComponent<MusicPlayer>();
             option = Spawn<OptionSound>("Sound", new Vector3(5, 4, 2), Vector3.one);
             option.Option = "Music";
             option.ontxt = "Music: off";

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class j : MonoBehaviour {
+public class MusicPlayer : MonoBehaviour {
 	
 	public void Awake () {
 	

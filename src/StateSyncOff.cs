@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public class aa : MonoBehaviour {
+public class StateSyncOff : MonoBehaviour {
 	public void Start () {
 	
 		networkView.stateSynchronization = NetworkStateSynchronization.Off;
