@@ -72,28 +72,26 @@ public class CTFScore : MonoBehaviour
 	{
 		int r = 0;
 		int b = 0;
-		int wid = 0;
-		GameObject[] ug = GameObject.FindGameObjectsWithTag("Shellx");
-		for (int l = ug.Length; wid < l; wid++)
+		GameObject[] loose = GameObject.FindGameObjectsWithTag("Shellx");
+		for (int i = 0; i < loose.Length; i++)
 		{
-			if (ug[wid].name.StartsWith("RedFlag"))
+			if (loose[i].name.StartsWith("RedFlag"))
 			{
 				r = 1;
 			}
-			if (ug[wid].name.StartsWith("BlueFlag"))
+			if (loose[i].name.StartsWith("BlueFlag"))
 			{
 				b = 1;
 			}
 		}
-		int wod = 0;
-		GameObject[] ih = GameObject.FindGameObjectsWithTag("Shellh");
-		for (int p = ih.Length; wod < p; wod++)
+		GameObject[] held = GameObject.FindGameObjectsWithTag("Shellh");
+		for (int i = 0; i < held.Length; i++)
 		{
-			if (ih[wod].name.StartsWith("RedFlag"))
+			if (held[i].name.StartsWith("RedFlag"))
 			{
 				r = 1;
 			}
-			if (ih[wod].name.StartsWith("BlueFlag"))
+			if (held[i].name.StartsWith("BlueFlag"))
 			{
 				b = 1;
 			}
@@ -175,32 +173,32 @@ public class CTFScore : MonoBehaviour
 	public virtual IEnumerator ReFlags()
 	{
 		Debug.Log("Reflags Activated");
-		int goog = 0;
-		GameObject[] bi = GameObject.FindGameObjectsWithTag("Player");
-		int to = bi.Length;
-		while (goog < to)
+		int i = 0;
+		GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
+		int playerCount = players.Length;
+		while (i < playerCount)
 		{
 			Debug.Log("Unheld a Flag");
-			bi[goog].SendMessage("UnHold", SendMessageOptions.DontRequireReceiver);
-			goog++;
+			players[i].SendMessage("UnHold", SendMessageOptions.DontRequireReceiver);
+			i++;
 		}
 		yield return null;
 		if (Network.isServer)
 		{
-			int hood = 0;
-			GameObject[] ha = GameObject.FindGameObjectsWithTag("Shellx");
-			int ru = ha.Length;
-			while (hood < ru)
+			int n = 0;
+			GameObject[] loose = GameObject.FindGameObjectsWithTag("Shellx");
+			int looseCount = loose.Length;
+			while (n < looseCount)
 			{
-				if (ha[hood].name.StartsWith("RedFlag") || ha[hood].name.StartsWith("BlueFlag"))
+				if (loose[n].name.StartsWith("RedFlag") || loose[n].name.StartsWith("BlueFlag"))
 				{
-					Vector3 xovec = ha[hood].transform.position;
-					xovec.x = -1000;
-					ha[hood].transform.position = xovec;
-					Network.Destroy(ha[hood]);
+					Vector3 away = loose[n].transform.position;
+					away.x = -1000;
+					loose[n].transform.position = away;
+					Network.Destroy(loose[n]);
 					Debug.Log("Nuke a Flag");
 				}
-				hood += 1;
+				n += 1;
 			}
 			yield return null;
 			GameObject rs = GameObject.FindGameObjectWithTag("CTFR");

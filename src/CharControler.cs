@@ -681,11 +681,11 @@ public class CharControler : MonoBehaviour
         }
 
 
-        int vlocity = (int)(movedirection.x * 0.5f);
-        if (vlocity > 8)
-            V = vlocity - 8;
-        else if (vlocity < -8)
-            V = -vlocity - 8;
+        int velocity = (int)(movedirection.x * 0.5f);
+        if (velocity > 8)
+            V = velocity - 8;
+        else if (velocity < -8)
+            V = -velocity - 8;
         else
             V = 0;
         this.woosh.minEmission = (V - 1) * 10;
@@ -1106,8 +1106,8 @@ public class CharControler : MonoBehaviour
                 
                 if (hangtime > 0 && !Dead) {
                     hangtime -= Time.deltaTime;
-                    float ppp = V / 10.0f + 1;
-                    movedirection.y += gravity * ppp* Time.deltaTime;
+                    float lift = V / 10.0f + 1;
+                    movedirection.y += gravity * lift* Time.deltaTime;
                     if (!jumping && movedirection.y > 10.0f)
                         movedirection.y = 10.0f;
                 }

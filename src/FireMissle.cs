@@ -133,14 +133,14 @@ public class FireMissle : MonoBehaviour
         if (!track || networkView.isMine)
         {
             var c = (CharacterController) GetComponent(typeof(CharacterController));
-            var doit = (flags & CollisionFlags.Sides) != 0;
-            if (doit && !keepbullet && networkView.isMine)
+            var hitsides = (flags & CollisionFlags.Sides) != 0;
+            if (hitsides && !keepbullet && networkView.isMine)
             {
                 Network.RemoveRPCs(networkView.viewID);
                 Network.Destroy(gameObject);
             }
 
-            if (doit && bounce)
+            if (hitsides && bounce)
             {
                 left = !left;
             }

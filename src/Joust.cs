@@ -31,8 +31,7 @@ public  int sneko = 5;
 	public GameObject mid;
 	void   Start()
 	{
-		GameObject[] a = null;
-		a = GameObject.FindGameObjectsWithTag("GameInfo");
+		GameObject[] a = GameObject.FindGameObjectsWithTag("GameInfo");
 		foreach(GameObject g in a)
 			if (!((GameInfo)g.GetComponent(typeof(GameInfo))).Joust)
 			Destroy(g);
@@ -40,8 +39,7 @@ public  int sneko = 5;
 		
 		Ncom = GameObject.FindGameObjectWithTag("NetCom");
 		spawners = GameObject.FindGameObjectsWithTag("CTF");
-		GameObject[] b = null;
-		b = GameObject.FindGameObjectsWithTag("Player");
+		GameObject[] b = GameObject.FindGameObjectsWithTag("Player");
 		foreach(GameObject f in b)
 			
 			f.SendMessage("SetPower", (int)Power.neko, SendMessageOptions.DontRequireReceiver);
@@ -130,9 +128,9 @@ public  int sneko = 5;
 				
 				CheckNekos();
 				if (wavetime>10)
-					{wavetime = 0;GameObject[] iha = null;
+					{wavetime = 0;
 						
-						iha = GameObject.FindGameObjectsWithTag("Player");
+						GameObject[] iha = GameObject.FindGameObjectsWithTag("Player");
 						foreach(GameObject h in iha)
 		{
 							h.networkView.RPC("addcop", RPCMode.AllBuffered);
@@ -241,9 +239,8 @@ public  int sneko = 5;
 		if (checktime>1)
 		{
 			checktime = 0;
-			GameObject[] a = null;
 	
-		a = GameObject.FindGameObjectsWithTag("BadGuy");
+		GameObject[] a = GameObject.FindGameObjectsWithTag("BadGuy");
 		if (a.Length ==0)
 		{
 			Mode = 2;

@@ -134,17 +134,17 @@ public class NetCharCon : MonoBehaviour {
     }
   }
   public void SetAnimations(string aniname) {
-    Transform camera = transform.Find("Sprite1").Find(aniname);
-    idle = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).idle;
-    walk1 = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).walk1;
-    walk2 = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).walk2;
-    jump = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).jump;
-    duck = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).duck;
-    sidle = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).sidle;
-    swalk1 = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).swalk1;
-    swalk2 = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).swalk2;
-    sjump = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).sjump;
-    sduck = ((PlayerAniSet)camera.GetComponent(typeof(PlayerAniSet))).sduck;
+    Transform sprite = transform.Find("Sprite1").Find(aniname);
+    idle = ((PlayerAniSet)sprite.GetComponent(typeof(PlayerAniSet))).idle;
+    walk1 = ((PlayerAniSet)sprite.GetComponent(typeof(PlayerAniSet))).walk1;
+    walk2 = ((PlayerAniSet)sprite.GetComponent(typeof(PlayerAniSet))).walk2;
+    jump = ((PlayerAniSet)sprite.GetComponent(typeof(PlayerAniSet))).jump;
+    duck = ((PlayerAniSet)sprite.GetComponent(typeof(PlayerAniSet))).duck;
+    sidle = ((PlayerAniSet)sprite.GetComponent(typeof(PlayerAniSet))).sidle;
+    swalk1 = ((PlayerAniSet)sprite.GetComponent(typeof(PlayerAniSet))).swalk1;
+    swalk2 = ((PlayerAniSet)sprite.GetComponent(typeof(PlayerAniSet))).swalk2;
+    sjump = ((PlayerAniSet)sprite.GetComponent(typeof(PlayerAniSet))).sjump;
+    sduck = ((PlayerAniSet)sprite.GetComponent(typeof(PlayerAniSet))).sduck;
   }
   [RPC]
   public void PlayerRemDie() {

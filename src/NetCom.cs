@@ -60,17 +60,17 @@ public class NetCom : MonoBehaviour
     }
     void addlife(string plr, int li)
     {
-        bool dung = false;
+        bool found = false;
         for (int n = 0; n < plrs.length; n++)
         {
             if (object.Equals(plrs[n], plr))
             {
                 Debug.Log("Has!: " + plr);
-                dung = true;
+                found = true;
                 plli[n] = li;
             }
         }
-        if (!dung)
+        if (!found)
         {
             Debug.Log("HasNot " + plr);
             plrs.Add(plr);
@@ -315,9 +315,9 @@ public class NetCom : MonoBehaviour
             else
             {
                 Lobby lobb = (Lobby)c.GetComponent(typeof(Lobby));
-                int numself = lobb.playerCount;
-                Debug.Log(numself + ":" + guysin);
-                if (guysin == numself)
+                int playerCount = lobb.playerCount;
+                Debug.Log(playerCount + ":" + guysin);
+                if (guysin == playerCount)
                 {
                     Debug.Log("Loading level from EoL");
                     GameObject.FindGameObjectWithTag("NetCom").networkView.RPC("LoadLevel", RPCMode.AllBuffered, WarpLev, WarpText);

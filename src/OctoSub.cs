@@ -32,10 +32,10 @@ public class OctoSub : MonoBehaviour
 
         this.posEnd.x = this.transform.localPosition.x + this.posEndDistance.x;
         this.posEnd.y = this.transform.localPosition.y + this.posEndDistance.y;
- this.wibble = this.wee();
-        this.wobble = this.wee();
+ this.wibble = this.RandomPoint();
+        this.wobble = this.RandomPoint();
     }
-    Vector3 wee()
+    Vector3 RandomPoint()
     {
         Vector3 newpo;
         newpo.x = UnityEngine.Random.Range(this.posStart.x, this.posEnd.x);
@@ -65,7 +65,7 @@ public class OctoSub : MonoBehaviour
                 if (this.lerp >= 1)
                 {
                     this.flipflop = !this.flipflop;
-                    this.wibble = this.wee();
+                    this.wibble = this.RandomPoint();
                 }
             }
             else
@@ -74,7 +74,7 @@ public class OctoSub : MonoBehaviour
                 if (this.lerp <= 0)
                 {
                     this.flipflop = !this.flipflop;
-                    this.wobble = this.wee();
+                    this.wobble = this.RandomPoint();
                 }
             }
             this.transform.localPosition = Vector3.Lerp(this.wibble, this.wobble, this.lerp);
