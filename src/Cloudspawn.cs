@@ -13,7 +13,7 @@ public class Cloudspawn : MonoBehaviour {
 		if (nexttime > ttn) {
 			ttn = (Random.Range (1,5));
 			nexttime = 0;
-			Vector3 vec = default(Vector3);
+			Vector3 vec = new Vector3();
 			vec.z = Random.Range(-100,100);
 			vec.y = Random.Range(-20,20);
 			vec.x = transform.position.x;

@@ -76,11 +76,11 @@ public class NetCom : MonoBehaviour
             plrs.Add(plr);
             plli.Add(li);
         }
-        Debug.Log(("Known Players: " + plrs.length));
+        Debug.Log("Known Players: " + plrs.length);
     }
     bool checklife()
     {
-        Debug.Log(("CheckingLife for " + plli.length));
+        Debug.Log("CheckingLife for " + plli.length);
         bool life = false;
         foreach (int l in plli)
         {
@@ -146,7 +146,7 @@ public class NetCom : MonoBehaviour
             {
                 Lobby lob = (Lobby)lo.GetComponent(typeof(Lobby));
                 int pl = lob.playerCount;
-                Debug.Log(("LoadedGuys: " + pl + ":" + this.loadedguys));
+                Debug.Log("LoadedGuys: " + pl + ":" + this.loadedguys);
                 if (this.loadedguys == pl)
                 {
                     Debug.Log("Enough Players");
