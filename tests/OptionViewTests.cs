@@ -30,9 +30,7 @@ public class OptionViewTests : GameTest
         OptionSound option = null;
         StartIn("Options", () =>
         {
-            var music = new GameObject("Music") { tag = "Music" };
-            music.AddComponent<AudioSource>();
-            music.AddComponent<MusicPlayer>();
+            Music();
             option = Spawn<OptionSound>("Sound", new Vector3(5, 4, 2), Vector3.one);
             option.Option = "Music";
             option.ontxt = "Music: off";
