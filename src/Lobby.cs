@@ -222,7 +222,7 @@ public class Lobby : MonoBehaviour {
 			else
 				Application.LoadLevel("StartMenu");
 
-			Destroy(this);
+			Destroy(gameObject);
 
 		}
 		

@@ -24,12 +24,9 @@ public class NetCom : MonoBehaviour
     private Vector2 scrollPosition;
     private Rect window = new Rect(50, 50, 300, 200);
     private bool focus = false;
-    void Start()
-    {
-        DontDestroyOnLoad(this);
-    }
     void Awake()
     {
+        DontDestroyOnLoad(this);
         Debug.Log("NetCom Awaken");
         StartCoroutine(LevelLoadedUp());
     }

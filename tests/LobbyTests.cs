@@ -60,6 +60,9 @@ public class LobbyTests : NetworkTest
         Assert.Equal("Lobby", Application.loadedLevelName);
         Assert.Equal(12345, Network.player.port);
         Assert.Equal(gmetype.One, Info.GameType);
+        Engine.Step(5);
+        Assert.Single(GameObject.FindGameObjectsWithTag("NetCom"));
+        NoErrors();
     }
 
     [Theory]
